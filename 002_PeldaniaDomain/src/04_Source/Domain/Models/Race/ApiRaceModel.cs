@@ -1,0 +1,38 @@
+using PeldaNia.Domain.Models.Addons;
+using PeldaNia.Domain.Models.Base;
+using PeldaNia.Domain.Models.Donations;
+using PeldaNia.Domain.Models.EventDay;
+using PeldaNia.Domain.Models.FileStorage;
+using PeldaNia.Domain.Models.Order;
+using PeldaNia.Domain.Models.RaceBracketRule;
+using PeldaNia.Domain.Models.RegistrationQuestion;
+using PeldaNia.Domain.Models.Sponsor;
+using PeldaNia.Domain.Models.Transponders;
+using PeldaNia.Domain.Models.Waiver;
+using PeldaNia.FileStorage;
+using System;
+using System.Text.Json.Serialization;
+
+
+namespace PeldaNia.Domain.Models.Race
+{
+    public class ApiRaceModel : RaceEditModel
+    {
+        [JsonPropertyName("isUnavailable")]
+        public bool IsUnavailable { get; set; }
+        [JsonPropertyName("isSoldOut")]
+        public bool IsSoldOut { get; set; }        
+        [JsonPropertyName("price")]
+        public decimal Price { get; set; }
+        [JsonPropertyName("fees")]
+        public decimal Fees { get; set; }
+        [JsonPropertyName("quantityRemaining")]
+        public int? QuantityRemaining { get; set; }
+        [JsonPropertyName("showQuantityRemaining")]
+        public bool ShowQuantityRemaining { get; set; }
+        [JsonPropertyName("profileImageUri")]
+        public Uri ProfileImageUri { get; set; }
+        [JsonPropertyName("profileThumbnailUri")]
+        public Uri ProfileThumbnailUri { get; set; }
+    }
+}

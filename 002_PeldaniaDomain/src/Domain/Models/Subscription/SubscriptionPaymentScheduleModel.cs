@@ -1,0 +1,4 @@
+namespace PeldaNia.Domain.Models.Subscription;
+
+public class SubscriptionPaymentScheduleModel {
+}

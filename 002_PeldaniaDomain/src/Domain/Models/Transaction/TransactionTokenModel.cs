@@ -1,0 +1,5 @@
+namespace PeldaNia.Domain.Models.Transaction;
+
+public class TransactionTokenModel  {
+  public string Token { get; set; }
+}

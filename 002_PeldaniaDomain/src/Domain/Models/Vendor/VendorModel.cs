@@ -1,0 +1,5 @@
+namespace PeldaNia.Domain.Models.Vendor;
+
+public class VendorModel : VendorEditModel {
+
+}

@@ -1,0 +1,15 @@
+using PeldaNia.Domain.Models.Race;
+using System.Text.Json.Serialization;
+using PeldaNia.Domain.Models.Admin;
+using PeldaNia.Domain.Models.Order;
+using PeldaNia.Domain.Models.User;
+
+namespace PeldaNia.Domain.Models.PromoCodes
+{
+    public class PromoRacesModel
+    {
+        public bool IsEnabled { get; set; }
+        public PeldaNia.Domain.Models.PromoCodes.PromoCodeModel Promo { get; set; } = new PromoCodeModel();
+        public PeldaNia.Domain.Models.Race.RaceModel Race { get; set; } = new RaceModel();
+    }
+}

@@ -1,0 +1,12 @@
+using PeldaNia.Domain.Models.Addons;
+using System.Text.Json.Serialization;
+
+namespace PeldaNia.Domain.Models.PromoCodes
+{
+    public class PromoStoreProductsModel
+    {
+        public bool IsEnabled { get; set; }
+        public PeldaNia.Domain.Models.PromoCodes.PromoCodeModel Promo { get; set; } = new PromoCodeModel();
+        public PeldaNia.Domain.Models.Addons.AddonModel StoreProduct { get; set; } = new AddonModel();
+    }
+}

@@ -1,0 +1,7 @@
+namespace PeldaNia.Domain.Models.Base
+{
+    public class BaseTransactionModel
+    {
+        public decimal TotalAmount { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using PeldaNia.Domain.Models.Base;
+
+namespace PeldaNia.Domain.Models.EventDay
+{
+    public class EventDayCreateModel : BaseEventDayModel
+    {
+    }
+}

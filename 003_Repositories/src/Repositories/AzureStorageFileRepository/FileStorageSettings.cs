@@ -1,0 +1,7 @@
+namespace PeldaNia.FileStorage.Repositories
+{
+    public class FileStorageSettings
+    {
+        public int MaxFileUploadSizeInBytes { get; set; }
+    }
+}
