@@ -610,7 +610,7 @@ namespace PeldaNia.Client.Pages
             Console.WriteLine($"******************** IsSelfApplied: {_pageModel.IsSelfApplied}");
             
             await Registration.Save(ParticipantIndex, _pageModel);
-            await Registration.SetStep1ValidatedAsync(ParticipantIndex);
+            await Registration.SetStep1ValidatedAsync(ParticipantIndex, false);
             
             UpdateSelfInfo!(this, EventArgs.Empty);
         }

@@ -18,7 +18,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.ComponentModel;
 using System.Web;
-using Route = Microsoft.AspNetCore.Components.RouteAttribute;
 
 namespace PeldaNia.Client.Pages;
 
@@ -192,7 +191,7 @@ namespace PeldaNia.Client.Pages;
 
             if (_pageModel.RaceId > 0 && _showQuestions)
             {
-                await DemographicsContext.LoadQuestionsAsync(_pageModel.RaceId, Convert.ToInt32(DayId), ignoreEntitlements: true);
+                await DemographicsContext.LoadQuestionsAsync(_pageModel.RaceId, Convert.ToInt32(DayId), force: true);
                 _demographicsModel = DemographicsContext.Current;
             }
             else

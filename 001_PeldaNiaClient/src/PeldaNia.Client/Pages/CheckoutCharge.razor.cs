@@ -130,8 +130,8 @@ namespace PeldaNia.Client.Pages
             {
                 var parameters = new
                 {
-                    StripeKey = AppSettings.Value.StripePublicKey,
-                    CardElementId = "#card-element"
+                    PublicKey = AppSettings.Value.StripePublicKey,
+                    CardDivId = "#card-element"
                 };
                 await JSRuntime.InvokeVoidAsync("PaymentGateway.init", parameters, DotNetObjectReference.Create(this));
             }

@@ -8,7 +8,7 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace PeldaNia.Client.Shared
 {
-	public partial class EventsList
+	public partial class EventsList : ComponentBase
 	{
 		[Inject] private NavigationManager Navigation { get; set; }
 		[Inject] private IMapper Mapper { get; set; }

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace PeldaNia.Client.Shared
 {
-	public partial class GfrDropdown
+	public partial class GfrDropdown : ComponentBase
 	{
 		[Inject] private NavigationManager Navigation { get; set; }
 		private List<GoFundraiseCharityModel> _gfrCharities;

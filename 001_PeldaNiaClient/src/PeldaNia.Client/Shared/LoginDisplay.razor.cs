@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 
 namespace PeldaNia.Client.Shared
 {
-    public partial class LoginDisplay
+    public partial class LoginDisplay : ComponentBase
     {
         [Inject] private IWebAssemblyHostEnvironment HostEnviroment { get; set; }
         [Inject] private SignOutSessionStateManager SignOutManager { get; set; }

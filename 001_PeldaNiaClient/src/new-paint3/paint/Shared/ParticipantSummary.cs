@@ -212,7 +212,7 @@ public partial class ParticipantSummary : ComponentBase
                                     {
                                         Console.WriteLine("-----> Setting addon to ongoing. " + addon.Name);
                                         addon.SubscriptionProductId = sub.Id;
-                                        await Registration.SaveAddonSubscriptionInfo(Index, addon.Id, sub.Id, sub.PaymentScheme.MaxPayments, IsOngoing: true);
+                                        await Registration.SaveAddonSubscriptionInfo(Index, addon.Id, sub.Id, sub.PaymentScheme.MaxPayments, isOngoing: true);
                                         await OnSubscriptionUpdate();
                                     }
                                 }

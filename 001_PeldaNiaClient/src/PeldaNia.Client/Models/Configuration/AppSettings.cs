@@ -1,0 +1,7 @@
+namespace PeldaNia.Client.Models.Configuration
+{
+    public class AppSettings
+    {
+        public string StripePublicKey { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PeldaNia.Client.Models.Configuration
+{
+    public class ContextSettings
+    {
+        public int RegistrationCacheExpirationInDays { get; set; }
+    }
+}
