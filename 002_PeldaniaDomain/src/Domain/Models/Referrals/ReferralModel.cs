@@ -1,6 +1,5 @@
 using PeldaNia.Domain.Models.EventRaceRacers;
 using PeldaNia.Domain.Models.Order;
-using PeldaNia.Domain.ViewModels;
 
 namespace PeldaNia.Domain.Models.Referrals
 {

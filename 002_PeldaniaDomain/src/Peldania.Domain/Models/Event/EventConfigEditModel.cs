@@ -1,6 +1,5 @@
 using PeldaNia.Domain.Models.FileStorage;
 using PeldaNia.Domain.Models.Transaction;
-using PeldaNia.Domain.Models.Ziplist;
 using Microsoft.AspNetCore.Http;
 using System;
 using System.ComponentModel.DataAnnotations;

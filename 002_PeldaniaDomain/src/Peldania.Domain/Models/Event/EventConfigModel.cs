@@ -4,7 +4,6 @@ using PeldaNia.Domain.Models.GoFundraise;
 using PeldaNia.Domain.Models.MailChimp;
 using PeldaNia.Domain.Models.Referrals;
 using PeldaNia.Domain.Models.Teams;
-using PeldaNia.Domain.Models.Ziplist;
 using System.Text.Json.Serialization;
 
 namespace PeldaNia.Domain.Models.Event

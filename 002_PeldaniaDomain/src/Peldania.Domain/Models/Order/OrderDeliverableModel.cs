@@ -3,7 +3,6 @@ using PeldaNia.Domain.Models.Donations;
 using PeldaNia.Domain.Models.EventRaceRacers;
 using PeldaNia.Domain.Models.PromoCodes;
 using PeldaNia.Domain.Models.Subscription;
-using PeldaNia.Domain.Models.Team;
 using PeldaNia.Domain.Models.User;
 using System.Collections.Generic;
 

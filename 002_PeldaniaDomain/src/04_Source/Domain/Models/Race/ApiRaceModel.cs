@@ -4,12 +4,6 @@ using PeldaNia.Domain.Models.Donations;
 using PeldaNia.Domain.Models.EventDay;
 using PeldaNia.Domain.Models.FileStorage;
 using PeldaNia.Domain.Models.Order;
-using PeldaNia.Domain.Models.RaceBracketRule;
-using PeldaNia.Domain.Models.RegistrationQuestion;
-using PeldaNia.Domain.Models.Sponsor;
-using PeldaNia.Domain.Models.Transponders;
-using PeldaNia.Domain.Models.Waiver;
-using PeldaNia.FileStorage;
 using System;
 using System.Text.Json.Serialization;
 

@@ -1,5 +1,4 @@
 using PeldaNia.Domain.Models.Base;
-using PeldaNia.Domain.Models.Sponsor;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 

@@ -1,9 +1,6 @@
 using PeldaNia.Domain.Models.Base;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.Order;
-using PeldaNia.Domain.Models.Sponsor;
-using PeldaNia.Domain.ViewModels;
-using PeldaNia.FileStorage;
 using System.Text.Json.Serialization;
 
 namespace PeldaNia.Domain.Models.Subscription

@@ -1,8 +1,5 @@
 using PeldaNia.Domain.Models.Base;
 using PeldaNia.Domain.Models.Event;
-using PeldaNia.Domain.Models.Sponsor;
-using PeldaNia.Domain.ViewModels;
-using PeldaNia.FileStorage;
 
 namespace PeldaNia.Domain.Models.Subscription
 {

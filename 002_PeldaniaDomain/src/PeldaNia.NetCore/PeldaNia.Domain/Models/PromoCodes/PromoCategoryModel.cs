@@ -1,0 +1,6 @@
+namespace PeldaNia.Domain.Models.PromoCodes
+{
+    public class PromoCategoryModel
+    {
+    }
+}

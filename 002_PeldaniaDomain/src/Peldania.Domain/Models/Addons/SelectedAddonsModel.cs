@@ -1,0 +1,6 @@
+namespace PeldaNia.Domain.Models.Addons
+{
+    public class SelectedAddonsModel
+    {
+    }
+}

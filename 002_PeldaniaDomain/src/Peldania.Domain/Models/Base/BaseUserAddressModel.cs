@@ -1,0 +1,6 @@
+namespace PeldaNia.Domain.Models.Base
+{
+    public class BaseUserAddressModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PeldaNia.Domain.Models.Order
+{
+    public class OrderRefundModel
+    {
+    }
+}
