@@ -6,7 +6,6 @@ using PeldaNia.Client.Models.Gtm;
 using PeldaNia.Client.Models.Pages;
 using PeldaNia.Client.Services;
 using PeldaNia.Client.Shared;
-using PeldaNia.Domain.Extensions;
 using PeldaNia.Domain.Models.Addons;
 using PeldaNia.Domain.Models.Base;
 using PeldaNia.Domain.Models.Event;
@@ -17,7 +16,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.JSInterop;
 
 

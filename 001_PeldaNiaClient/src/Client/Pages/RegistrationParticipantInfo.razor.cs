@@ -5,7 +5,6 @@ using PeldaNia.Client.Models.Gtm;
 using PeldaNia.Client.Models.Pages;
 using PeldaNia.Client.Services;
 using PeldaNia.Client.Shared;
-using PeldaNia.Domain.Extensions;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.EventDay;
 using PeldaNia.Domain.Models.GoFundraise;

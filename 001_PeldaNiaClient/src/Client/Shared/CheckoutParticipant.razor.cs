@@ -4,7 +4,6 @@ using PeldaNia.Client.Services;
 using PeldaNia.Domain;
 using PeldaNia.Domain.Models.Registration;
 using PeldaNia.Domain.Models.User;
-using PeldaNia.FileStorage;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -2,10 +2,8 @@ using AutoMapper;
 
 using PeldaNia.Client.Models;
 using PeldaNia.Client.Services;
-using PeldaNia.Domain.Models.Group;
 using PeldaNia.Domain.Models.Questions;
 using PeldaNia.Domain.Models.User;
-using PeldaNia.FileStorage;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -1,10 +1,10 @@
 using AutoMapper;
 using PeldaNia.Client.Models;
 using PeldaNia.Client.Models.Configuration;
+using PeldaNia.Client.Extensions;
 using PeldaNia.Client.Models.Gtm;
 using PeldaNia.Client.Services;
 using PeldaNia.Client.Shared;
-using PeldaNia.Domain.Extensions;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.Pricing;
 using Microsoft.AspNetCore.Components;

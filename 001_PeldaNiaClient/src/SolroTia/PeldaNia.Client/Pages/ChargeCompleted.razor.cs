@@ -11,7 +11,6 @@ using Microsoft.JSInterop;
 using PeldaNia.Domain.Models.EventDay;
 using AutoMapper;
 using System.Collections.Generic;
-using PeldaNia.Domain.Models.Payment;
 using System;
 using System.Threading.Tasks;
 using System.Text.Json;

@@ -5,7 +5,6 @@ using PeldaNia.Domain.Models.Pricing;
 using PeldaNia.Domain.Models.Registration;
 using PeldaNia.Domain.Models.Teams;
 using PeldaNia.Domain.Models.Transaction;
-using PeldaNia.Domain.Payment;
 using PeldaNia.Domain.Services;
 using PeldaNia.Domain.Services.Interfaces;
 
@@ -170,7 +169,7 @@ namespace PeldaNia.Client.Services
                 var model = _mapper.Map<RacerRegistrationModel>(uiModel);
                 model.IsValidated = uiModel.IsValidatedStep1 && uiModel.IsValidatedStep2;
                 model.Email = uiModel.UserEmail;
-                model.RegisterFor = uiModel.WhoRadio == "Me" ? RegistrationFor.Self : uiModel.WhoRadio == "A minor" ? RegistrationFor.Minor : RegistrationFor.Friend;
+                model.RegisterFor = uiModel.WhoRadio == "Me" ? RegistrationFor.Self : uiModel.WhoRadio == "A minor" ? RegistrationFor.Minor : RegistrationFor.OtherAdult;
 
                 if (String.IsNullOrEmpty(model.Key))
                 {
