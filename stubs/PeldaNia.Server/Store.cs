@@ -178,9 +178,9 @@ public class Store
             var deliverable = new PricingOrderDeliverableModel { Key = reg.Key, Donations = { Key = reg.Key } };
 
             // race, then add-ons times quantity; each with the first promo code that applies to it
-            var items = new List<(PricingProductModel Product, List<SubscriptionProductModel> Plans, int? PlanId, int? Payments)>();
-            var raceProduct = new PricingProductModel { Id = race.ProductId, CategoryId = RaceProductCategoryId, Name = race.Name, Quantity = 1, TotalAmount = race.Price + race.Fees };
-            items.Add((raceProduct, race.SubscriptionProducts, reg.SubscriptionProductId, reg.SubscriptionNumPayments));
+            var items = new List<(PricingProductModel Product, string Name, List<SubscriptionProductModel> Plans, int? PlanId, int? Payments)>();
+            var raceProduct = new PricingProductModel { Id = race.ProductId, CategoryId = RaceProductCategoryId, TotalAmount = race.Price + race.Fees };
+            items.Add((raceProduct, race.Name, race.SubscriptionProducts, reg.SubscriptionProductId, reg.SubscriptionNumPayments));
             foreach (var wanted in reg.Addons.Where(a => a.Quantity > 0))
             {
                 var addon = Data.Addons.FirstOrDefault(a => a.Id == wanted.Id && a.EventDayId == reg.DayId && a.Event?.Id == reg.EventId)
@@ -189,11 +189,11 @@ public class Store
                     throw new OrderException($"At most {max} of {addon.Name} may be ordered.");
                 var option = addon.Options.FirstOrDefault(o => o.Id == wanted.SelectedOption);
                 var unit = option?.PriceOverride ?? addon.Price;
-                items.Add((new PricingProductModel { Id = addon.Product?.Id ?? addon.EventProductId, CategoryId = addon.Category?.Id ?? 0, Name = addon.Name, Quantity = wanted.Quantity, TotalAmount = unit * wanted.Quantity },
-                    addon.SubscriptionProducts, wanted.SubscriptionProductId, wanted.SubscriptionNumPayments));
+                items.Add((new PricingProductModel { Id = addon.Product?.Id ?? addon.EventProductId, CategoryId = addon.Category?.Id ?? 0, TotalAmount = unit * wanted.Quantity },
+                    addon.Name, addon.SubscriptionProducts, wanted.SubscriptionProductId, wanted.SubscriptionNumPayments));
             }
 
-            foreach (var (product, _, _, _) in items)
+            foreach (var (product, _, _, _, _) in items)
             {
                 var promo = promos.FirstOrDefault(p => p.ApplyTo?.Id != (int)PromoCodeType.Orders && AppliesTo(p, product, race.Id));
                 product.PromoSavings = promo == null ? 0 : Discount(promo, product.TotalAmount);
@@ -219,7 +219,7 @@ public class Store
 
             // payment plans: the plans on offer, and the split of the plan chosen for each product
             decimal later = 0, planFees = 0;
-            foreach (var (product, plans, planId, payments) in items)
+            foreach (var (product, name, plans, planId, payments) in items)
             {
                 foreach (var plan in plans.Where(p => !pricing.AvailableSubscriptions.Any(a => a.Id == p.Id)))
                     pricing.AvailableSubscriptions.Add(new PricingSubscriptionModel
@@ -229,7 +229,7 @@ public class Store
                         MinPayments = plan.PaymentScheme.MinPayments ?? 2, MaxPayments = plan.PaymentScheme.MaxPayments ?? 0,
                     });
                 if (planId is not > 0) continue;
-                var chosen = plans.FirstOrDefault(p => p.Id == planId) ?? throw new OrderException($"Payment plan {planId} is not offered for {product.Name}.");
+                var chosen = plans.FirstOrDefault(p => p.Id == planId) ?? throw new OrderException($"Payment plan {planId} is not offered for {name}.");
                 var schedule = Split(product, chosen, payments);
                 deliverable.SubscriptionSchedules.Add(schedule);
                 later += schedule.Payments.Skip(1).Sum(p => p.TotalAmount + p.TotalFeeAmount);
@@ -250,8 +250,8 @@ public class Store
             priced.DonationTotal += deliverable.Donations.TotalDonationAmount;
             priced.DonationFeeAmount += deliverable.Donations.TotalFeeAmount;
             priced.ServiceFee += planFees;
-            foreach (var promo in promos.Where(p => p.ApplyTo?.Id != (int)PromoCodeType.Orders
-                         ? deliverable.Products.Any(x => x.PromoSavings > 0 && AppliesTo(p, x, race.Id)) : true))
+            foreach (var promo in promos.Where(p => (p.ApplyTo?.Id == (int)PromoCodeType.Orders || deliverable.Products.Any(x => x.PromoSavings > 0 && AppliesTo(p, x, race.Id)))
+                         && !priced.ValidPromoCodes.Any(v => v.Code == p.Code && v.EventId == reg.EventId && v.DayId == reg.DayId)))
                 priced.ValidPromoCodes.Add(new ValidPromoModel
                 {
                     Code = promo.Code, EventId = reg.EventId, DayId = reg.DayId, PromoType = promo.ApplyTo?.Id ?? 0,
@@ -327,7 +327,8 @@ public class Store
     {
         if (amount <= 0 && token == "NA") return null;
         if (token != null && token != "NA" && IssuedTokens.TryRemove(token, out var last4)) return last4;
-        throw new OrderException(amount <= 0 ? "Nothing to pay: the token must be \"NA\"." : "Your card was declined.");
+        throw new OrderException(amount <= 0 ? "Nothing to pay: the token must be \"NA\"."
+            : token == "NA" || string.IsNullOrEmpty(token) ? $"A card payment of {amount:0.00} is required." : "Your card was declined.");
     }
 
     public OrderSummaryModel Process(TransactionOrderModel order) => (OrderSummaryModel)Locked(() =>
