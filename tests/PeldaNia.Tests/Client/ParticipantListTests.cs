@@ -1,3 +1,4 @@
+using Xunit;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using PeldaNia.Client.Services;

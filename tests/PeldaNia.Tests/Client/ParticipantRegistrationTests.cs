@@ -1,3 +1,4 @@
+using Xunit;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using PeldaNia.Client.Models.Pages;
