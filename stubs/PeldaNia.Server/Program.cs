@@ -10,7 +10,6 @@ builder.WebHost.UseStaticWebAssets();
 var dataFile = builder.Configuration["DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "data.json");
 var store = Store.Load(dataFile);
 builder.Services.AddSingleton(store);
-builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = JsonNamingPolicy.CamelCase);
 
 var app = builder.Build();
 app.UseBlazorFrameworkFiles();
