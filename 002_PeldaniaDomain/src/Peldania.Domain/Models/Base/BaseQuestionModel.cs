@@ -40,6 +40,12 @@ namespace PeldaNia.Domain.Models.Base
         [JsonPropertyName("areaName")]
         public string AreaName { get; set; }
 
+        /// <summary>
+        /// Drop the answer when the participant changes race
+        /// </summary>
+        [JsonPropertyName("resetOnChange")]
+        public bool ResetOnChange { get; set; }
+
         [JsonPropertyName("row")]
         public int Row { get; set; }
 
