@@ -1,0 +1,7 @@
+namespace PeldaNia.FileStorage.Repositories.Interfaces
+{
+    public interface ILocalFileRepositorySettings
+    {
+        string FilePathRoot { get; }
+    }
+}
