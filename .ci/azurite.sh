@@ -10,8 +10,7 @@ case "${1:-}" in
   start)
     [ -x node_modules/.bin/azurite-blob ] || npm ci --no-audit --no-fund
     mkdir -p "$dir/data"
-    # WindowsAzure.Storage 9.3.3 speaks an older API version than Azurite accepts by default.
-    node_modules/.bin/azurite-blob --silent --disableTelemetry --skipApiVersionCheck --loose \
+    node_modules/.bin/azurite-blob --silent --disableTelemetry --skipApiVersionCheck \
       --blobHost 127.0.0.1 --blobPort 10000 --location "$dir/data" > "$dir/azurite.log" 2>&1 &
     echo $! > "$dir/azurite.pid"
     for _ in $(seq 1 60); do

@@ -7,6 +7,7 @@ using PeldaNia.Domain.Models.FileStorage;
 using PeldaNia.Domain.Services.Interfaces;
 using PeldaNia.FileStorage;
 using PeldaNia.FileStorage.Helpers;
+using Xunit;
 
 namespace PeldaNia.Tests.FileStorage;
 

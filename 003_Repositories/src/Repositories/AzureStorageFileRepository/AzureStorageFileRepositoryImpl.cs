@@ -202,7 +202,7 @@ namespace PeldaNia.FileStorage.Repositories
             // Process in batches, including Metadata
             do
             {
-                var response = await _container.ListBlobsSegmentedAsync(blobSegment, true, BlobListingDetails.Metadata, null, token, null, null);
+                var response = await _container.ListBlobsSegmentedAsync(blobSegment, false, BlobListingDetails.Metadata, null, token, null, null);
                 blobItems = blobItems.Concat(response.Results);
                 token = response.ContinuationToken;
             } while (token != null);
