@@ -29,8 +29,8 @@ var uid = bucket.GetUid().Value;
 Console.WriteLine($"Provider {settings["ProviderType"]}, bucket {uid}");
 
 var files = new[] {
-    config["Image"] is string image ? (Path.GetFileName(image), File.ReadAllBytes(image)) : ("example.png", MakePng()),
-    config["Text"] is string text ? (Path.GetFileName(text), File.ReadAllBytes(text)) : ("example.txt", Encoding.UTF8.GetBytes("Hello from PeldaNia file storage.\n")),
+    config["Image"] is string imagePath ? (Path.GetFileName(imagePath), File.ReadAllBytes(imagePath)) : ("example.png", MakePng()),
+    config["Text"] is string textPath ? (Path.GetFileName(textPath), File.ReadAllBytes(textPath)) : ("example.txt", Encoding.UTF8.GetBytes("Hello from PeldaNia file storage.\n")),
 };
 var fids = files.Select(f => f.Item1.ToLower().Replace(' ', '-')).ToArray();
 
