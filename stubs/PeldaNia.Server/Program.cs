@@ -1,4 +1,4 @@
-// Stand-in for the PeldaNia backend API (and, through Oidc.cs and stripe.js, the sign-in service and Stripe.js).
+// Stand-in for the PeldaNia backend API (and, through Oidc.cs and wwwroot/stubs/stripe.js, the sign-in service and Stripe.js).
 // Serves the routes the client calls from an in-memory store loaded from data.json, and hosts the client.
 using System.Text.Json;
 using PeldaNia.Domain.Models.Referrals;
@@ -18,9 +18,8 @@ app.UseRouting();
 
 app.MapOidc(store.Data.Oidc);
 
-// Stripe.js stand-in: the script, the approve/decline switch (flipped only by a test's own call) and token issue.
+// Stripe.js stand-in (wwwroot/stubs/stripe.js): the approve/decline switch, flipped only by a test's own call, and token issue.
 var stripeApproves = false;
-app.MapGet("/stubs/stripe.js", () => Results.File(Path.Combine(AppContext.BaseDirectory, "stripe.js"), "text/javascript"));
 app.MapPost("/stubs/stripe/approve", () => { stripeApproves = true; return Results.Ok(new { approve = true }); });
 app.MapPost("/stubs/stripe/decline", () => { stripeApproves = false; return Results.Ok(new { approve = false }); });
 app.MapPost("/stubs/stripe/tokens", (StripeTokenRequest req) =>
