@@ -6,7 +6,6 @@ using PeldaNia.Client.Models.Pages;
 using PeldaNia.Client.Services;
 using PeldaNia.Client.Shared;
 using PeldaNia.Domain;
-using PeldaNia.Domain.Extensions;
 using PeldaNia.Domain.Models.Base;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.EventDay;
@@ -23,16 +22,10 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.ComponentModel;
 using System.Net.Mail;
-using PeldaNia.Client.Models.Donations;
-using PeldaNia.Client.Models.Addons;
-using PeldaNia.Client.Models.Teams;
 using PeldaNia.Domain.Models.Donations;
 using PeldaNia.Domain.Models.Addons;
 using PeldaNia.Domain.Models.Teams;
 using PeldaNia.Domain.Models.GoFundraise;
-using PeldaNia.Domain.Models.Event.Notifications;
-using PeldaNia.Domain.Models.Subscriptions;
-using Microsoft.AspNetCore.WebUtilities;
 using System.Text.Json;
 using PeldaNia.Client.Models;
 using PeldaNia.Client.Models.Pages;
@@ -610,7 +603,7 @@ namespace PeldaNia.Client.Pages
             Console.WriteLine($"******************** IsSelfApplied: {_pageModel.IsSelfApplied}");
             
             await Registration.Save(ParticipantIndex, _pageModel);
-            await Registration.SetStep1ValidatedAsync(ParticipantIndex);
+            await Registration.SetStep1ValidatedAsync(ParticipantIndex, false);
             
             UpdateSelfInfo!(this, EventArgs.Empty);
         }

@@ -5,7 +5,6 @@ using PeldaNia.Client.Models.Gtm;
 using PeldaNia.Client.Models.Pages;
 using PeldaNia.Client.Services;
 using PeldaNia.Client.Shared;
-using PeldaNia.Domain.Extensions;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.EventDay;
 using PeldaNia.Domain.Models.GoFundraise;
@@ -18,7 +17,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.ComponentModel;
 using System.Web;
-using Route = Microsoft.AspNetCore.Components.RouteAttribute;
 
 namespace PeldaNia.Client.Pages;
 
@@ -192,7 +190,7 @@ namespace PeldaNia.Client.Pages;
 
             if (_pageModel.RaceId > 0 && _showQuestions)
             {
-                await DemographicsContext.LoadQuestionsAsync(_pageModel.RaceId, Convert.ToInt32(DayId), ignoreEntitlements: true);
+                await DemographicsContext.LoadQuestionsAsync(_pageModel.RaceId, Convert.ToInt32(DayId), force: true);
                 _demographicsModel = DemographicsContext.Current;
             }
             else

@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Options;
 using Microsoft.JSInterop;
 
@@ -130,8 +129,8 @@ namespace PeldaNia.Client.Pages
             {
                 var parameters = new
                 {
-                    StripeKey = AppSettings.Value.StripePublicKey,
-                    CardElementId = "#card-element"
+                    PublicKey = AppSettings.Value.StripePublicKey,
+                    CardDivId = "#card-element"
                 };
                 await JSRuntime.InvokeVoidAsync("PaymentGateway.init", parameters, DotNetObjectReference.Create(this));
             }
