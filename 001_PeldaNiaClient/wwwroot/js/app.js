@@ -33,5 +33,6 @@ window.PaymentGateway = (() => {
 
 // Google Tag Manager: events go to window.dataLayer; no container script is fetched.
 window.Gtm = {
-    push: data => (window.dataLayer = window.dataLayer || []).push(data)
+    push: data => (window.dataLayer = window.dataLayer || []).push(data),
+    loadContainer: id => window.Gtm.push({ 'gtm.start': Date.now(), event: 'gtm.js', container: id })
 };
