@@ -10,22 +10,7 @@ var builder = WebAssemblyHostBuilder.CreateDefault(args);
 builder.RootComponents.Add<App>("#app");
 builder.RootComponents.Add<HeadOutlet>("head::after");
 
-builder.Services.AddScoped(sp => new HttpClient { BaseAddress = new Uri(builder.HostEnvironment.BaseAddress) });
-builder.Services.AddScoped<ApiClient>();
-builder.Services.AddScoped<PersistService>();
-builder.Services.AddScoped<ParticipantRegistrationService>();
-builder.Services.AddScoped<TransactionService>();
-builder.Services.AddScoped<TransactionContext>();
-builder.Services.AddScoped<EventContext>();
-builder.Services.AddScoped<DemographicsContext>();
-builder.Services.AddScoped<ErrorContext>();
-builder.Services.AddScoped<GtmContext>();
-builder.Services.AddScoped<PageLockerService>();
-builder.Services.AddAutoMapper(cfg => cfg.AddProfile<_AutoMapperProfile>());
-
-builder.Services.Configure<AppSettings>(builder.Configuration.GetSection(nameof(AppSettings)));
-builder.Services.Configure<ContextSettings>(builder.Configuration.GetSection(nameof(ContextSettings)));
-
+builder.Services.AddClientServices(builder.Configuration, builder.HostEnvironment.BaseAddress);
 builder.Services.AddOidcAuthentication(options =>
 {
     builder.Configuration.Bind("Oidc", options.ProviderOptions);
@@ -33,3 +18,32 @@ builder.Services.AddOidcAuthentication(options =>
 });
 
 await builder.Build().RunAsync();
+
+namespace PeldaNia.Client
+{
+    public static class ClientServices
+    {
+        /// <summary>
+        /// Registers every service that the pages inject, with the settings from appsettings.json.
+        /// </summary>
+        public static IServiceCollection AddClientServices(this IServiceCollection services, IConfiguration configuration, string baseAddress)
+        {
+            services.AddScoped(sp => new HttpClient { BaseAddress = new Uri(baseAddress) });
+            services.AddScoped<ApiClient>();
+            services.AddScoped<PersistService>();
+            services.AddScoped<ParticipantRegistrationService>();
+            services.AddScoped<TransactionService>();
+            services.AddScoped<TransactionContext>();
+            services.AddScoped<EventContext>();
+            services.AddScoped<DemographicsContext>();
+            services.AddScoped<ErrorContext>();
+            services.AddScoped<GtmContext>();
+            services.AddScoped<PageLockerService>();
+            services.AddAutoMapper(cfg => cfg.AddProfile<_AutoMapperProfile>());
+
+            services.Configure<AppSettings>(configuration.GetSection(nameof(AppSettings)));
+            services.Configure<ContextSettings>(configuration.GetSection(nameof(ContextSettings)));
+            return services;
+        }
+    }
+}
