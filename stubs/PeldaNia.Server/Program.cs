@@ -6,6 +6,7 @@ using PeldaNia.Domain.Models.Transaction;
 using PeldaNia.Server;
 
 var builder = WebApplication.CreateBuilder(args);
+builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 builder.WebHost.UseStaticWebAssets();
 var dataFile = builder.Configuration["DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "data.json");
 var store = Store.Load(dataFile);
