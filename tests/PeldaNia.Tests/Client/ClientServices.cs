@@ -2,32 +2,21 @@ using System.Net;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
-using PeldaNia.Client.Models;
+using Microsoft.Extensions.Configuration;
 using PeldaNia.Client.Models.Configuration;
-using PeldaNia.Client.Models.Gtm;
-using PeldaNia.Client.Services;
 
 namespace PeldaNia.Tests.Client;
 
-// The client's services joined as the program joins them, over an in-memory localStorage
-// and an HTTP handler that records each request and answers from a test's own function.
+// The client's services joined as the program joins them (PeldaNia.Client.ClientServices), over an in-memory
+// localStorage and an HTTP handler that records each request and answers from a test's own function.
 public static class ClientServices
 {
-    public static void Add(IServiceCollection services, LocalStorageJsRuntime js, RecordingHandler http, int expirationDays = 30)
+    public static void Add(IServiceCollection services, LocalStorageJsRuntime js, HttpMessageHandler http, int expirationDays = 30)
     {
+        var configuration = new ConfigurationBuilder().AddJsonFile("client-appsettings.json").Build();
+        PeldaNia.Client.ClientServices.AddClientServices(services, configuration, "http://localhost/");
         services.AddSingleton<IJSRuntime>(js);
-        services.AddSingleton(new HttpClient(http) { BaseAddress = new Uri("http://localhost/") });
-        services.AddSingleton<ApiClient>();
-        services.AddSingleton<PersistService>();
-        services.AddSingleton<ParticipantRegistrationService>();
-        services.AddSingleton<TransactionService>();
-        services.AddSingleton<TransactionContext>();
-        services.AddSingleton<EventContext>();
-        services.AddSingleton<DemographicsContext>();
-        services.AddSingleton<ErrorContext>();
-        services.AddSingleton<GtmContext>();
-        services.AddSingleton<PageLockerService>();
-        services.AddAutoMapper(cfg => cfg.AddProfile<_AutoMapperProfile>());
+        services.AddScoped(_ => new HttpClient(http) { BaseAddress = new Uri("http://localhost/") });
         services.Configure<ContextSettings>(s => s.RegistrationCacheExpirationInDays = expirationDays);
     }
 
@@ -42,12 +31,14 @@ public static class ClientServices
 public class LocalStorageJsRuntime : IJSRuntime
 {
     public Dictionary<string, string> Items { get; } = new();
+    public List<string> Calls { get; } = new();
 
     public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object[] args) => InvokeAsync<TValue>(identifier, CancellationToken.None, args);
 
     public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object[] args)
     {
         object result = null;
+        Calls.Add(identifier);
         switch (identifier)
         {
             case "localStorage.setItem": Items[(string)args[0]] = (string)args[1]; break;

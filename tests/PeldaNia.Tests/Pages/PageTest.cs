@@ -1,0 +1,29 @@
+extern alias server;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using PeldaNia.Tests.Client;
+
+namespace PeldaNia.Tests.Pages;
+
+// The stand-in server in-process, one for each test class.
+public class StandInServer : WebApplicationFactory<server::Program>
+{
+    public Task ApproveCardsAsync() => CreateClient().PostAsync("/stubs/stripe/approve", null);
+}
+
+// A page or component rendered with the client's services as the program joins them, calling the in-process server.
+public abstract class PageTest : BunitContext, IClassFixture<StandInServer>
+{
+    protected StandInServer Server { get; }
+    protected LocalStorageJsRuntime Js { get; } = new();
+    protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
+
+    protected PageTest(StandInServer server)
+    {
+        Server = server;
+        ClientServices.Add(Services, Js, server.Server.CreateHandler());
+        AddAuthorization();
+    }
+}
