@@ -232,11 +232,6 @@ namespace PeldaNia.Client.Pages
             await base.OnInitializedAsync();
         }
 
-        protected override async Task OnParametersSetAsync()
-        {
-            await ReadPageInfoAsync();
-        }
-
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             await base.OnAfterRenderAsync(firstRender);

@@ -16,6 +16,7 @@
 //   GET  api/events/{eventId}/days/{dayId}/teams/find?name=   -> TeamModel                    (404: no team of that name)
 //   GET  api/events/{eventId}/days/{dayId}/team-categories    -> List<TeamCategoryModel>
 //   GET  api/events/{eventId}/days/{dayId}/addons             -> List<AddonModel>
+//   GET  api/events/{eventId}/days/{dayId}/charities          -> List<DonationsCharityModel>
 //   GET  api/product-categories                               -> List<ProductCategoryModel>
 //   GET  api/gofundraise/campaigns/{campaignId}/charities     -> List<GoFundraiseCharityModel>
 //   POST api/referrals/validate   body ReferralValidationModel -> bool
@@ -31,6 +32,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using PeldaNia.Client.Models;
 using PeldaNia.Domain.Models.Addons;
+using PeldaNia.Domain.Models.Donations;
 using PeldaNia.Domain.Models.Event;
 using PeldaNia.Domain.Models.EventDay;
 using PeldaNia.Domain.Models.GoFundraise;
@@ -86,6 +88,8 @@ namespace PeldaNia.Client.Services
         public Task<List<TeamCategoryModel>> GetTeamCategoriesAsync(int eventId, int dayId) => GetAsync<List<TeamCategoryModel>>($"api/events/{eventId}/days/{dayId}/team-categories");
 
         public Task<List<AddonModel>> GetAddonsAsync(int eventId, int dayId) => GetAsync<List<AddonModel>>($"api/events/{eventId}/days/{dayId}/addons");
+
+        public Task<List<DonationsCharityModel>> GetCharitiesAsync(int eventId, int dayId) => GetAsync<List<DonationsCharityModel>>($"api/events/{eventId}/days/{dayId}/charities");
 
         public Task<List<ProductCategoryModel>> GetProductCategoriesAsync() => GetAsync<List<ProductCategoryModel>>("api/product-categories");
 
