@@ -15,6 +15,7 @@ public static class ClientServices
     {
         var configuration = new ConfigurationBuilder().AddJsonFile("client-appsettings.json").Build();
         PeldaNia.Client.ClientServices.AddClientServices(services, configuration, "http://localhost/");
+        services.AddSingleton<IConfiguration>(configuration);   // the WebAssembly host registers its configuration
         services.AddSingleton<IJSRuntime>(js);
         services.AddScoped(_ => new HttpClient(http) { BaseAddress = new Uri("http://localhost/") });
         services.Configure<ContextSettings>(s => s.RegistrationCacheExpirationInDays = expirationDays);
