@@ -36,7 +36,7 @@ namespace PeldaNia.Client.Models
         {
             var reg = await _regService.ReadAll();
             var lastError = await _persistService.Read<LastError>();
-            await _apiClient.ExportErrorAsync(lastError, reg, lastError.Path, lastError.Extra);
+            await _apiClient.ExportErrorAsync(lastError, reg, lastError?.Path, lastError?.Extra);
         }
     }
 

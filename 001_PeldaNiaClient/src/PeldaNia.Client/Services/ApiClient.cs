@@ -23,7 +23,7 @@
 //   POST api/errors               body { error: LastError, registration: RegistrationModel, path, extra } -> (no content)
 //   POST api/transactions/price   body TransactionOrderModel   -> PricingModel
 //   POST api/transactions/process body TransactionOrderModel   -> OrderSummaryModel            (fails unless the token pays)
-//   GET  api/charges/{chargeId}                               -> TransactionChargeModel
+//   GET  api/charges/{chargeId}                               -> TransactionChargeModel       (404 throws: no such charge)
 //   POST api/charges/{chargeId}/pay body { token, sendEmail }  -> TransactionChargeModel       (fails unless the token pays)
 
 using System.Net;
@@ -104,7 +104,7 @@ namespace PeldaNia.Client.Services
 
         public Task<OrderSummaryModel> ProcessTransactionAsync(TransactionOrderModel transaction) => PostAsync<OrderSummaryModel>("api/transactions/process", transaction);
 
-        public Task<TransactionChargeModel> GetTransactionCharge(int chargeId) => GetAsync<TransactionChargeModel>($"api/charges/{chargeId}");
+        public Task<TransactionChargeModel> GetTransactionCharge(int chargeId) => _http.GetFromJsonAsync<TransactionChargeModel>($"api/charges/{chargeId}", JsonOptions);
 
         public Task<TransactionChargeModel> TransactionChargeAsync(int chargeId, string token, bool sendEmail) =>
             PostAsync<TransactionChargeModel>($"api/charges/{chargeId}/pay", new { token, sendEmail });
