@@ -578,7 +578,7 @@ namespace PeldaNia.Client.Pages
 
         protected async override Task OnInitializedAsync()
         {
-            await Task.Run(LoadPageDataAsync);
+            await LoadPageDataAsync();
             await base.OnInitializedAsync();
         }
 

@@ -23,6 +23,7 @@ public abstract class PageTest : BunitContext, IClassFixture<StandInServer>
     protected PageTest(StandInServer server)
     {
         Server = server;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);   // the first call of each class starts its server
         ClientServices.Add(Services, Js, server.Server.CreateHandler());
         AddAuthorization();
     }

@@ -112,7 +112,7 @@ namespace PeldaNia.Client.Pages
 
         protected override async Task OnInitializedAsync()
         {
-            await Task.Run(LoadPageDataAsync);
+            await LoadPageDataAsync();
             await base.OnInitializedAsync();
         }
 

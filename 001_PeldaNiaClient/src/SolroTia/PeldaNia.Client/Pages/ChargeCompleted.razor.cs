@@ -173,11 +173,16 @@ namespace PeldaNia.Client.Pages
                 __builder.CloseElement();
             }
             __builder.CloseElement();
+            __builder.OpenComponent<ModalDialog>(80);
+            __builder.AddAttribute(81, "OkText", "Close");
+            __builder.AddAttribute(82, "Options", ModalDialog.ButtonOptions.Ok);
+            __builder.AddComponentReferenceCapture(83, value => Modal = (ModalDialog)value);
+            __builder.CloseComponent();
         }
 
         protected override async Task OnInitializedAsync()
         {
-            await Task.Run(LoadPageDataAsync);
+            await LoadPageDataAsync();
             await base.OnInitializedAsync();
         }
 

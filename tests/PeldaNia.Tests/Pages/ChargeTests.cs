@@ -1,0 +1,51 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using PeldaNia.Client.Pages;
+using PeldaNia.Client.Services;
+
+namespace PeldaNia.Tests.Pages;
+
+public class ChargeTests(StandInServer server) : PageTest(server)
+{
+    private IRenderedComponent<CheckoutCharge> Open()
+    {
+        Navigation.NavigateTo("/charge/5001");
+        var page = Render<CheckoutCharge>(p => p.Add(x => x.ChargeId, 5001));
+        page.WaitForAssertion(() => Assert.Contains("42.50", page.Markup));
+        return page;
+    }
+
+    [Fact]
+    public async Task Pays_a_charge_with_an_approved_card_and_shows_the_receipt_and_upcoming_events()
+    {
+        var page = Open();
+        await page.InvokeAsync(() => page.Instance.CardState(true));             // Stripe.js: the card is complete
+        page.Find("button").Click();
+        Assert.Contains("PaymentGateway.createToken", Js.Calls);
+
+        await Server.ApproveCardsAsync();                                          // Stripe.js then issues a token
+        var answer = await Server.CreateClient().PostAsJsonAsync("/stubs/stripe/tokens", new { key = "pk_test_peldania", last4 = "4242" });
+        var token = (await answer.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetProperty("id").GetString();
+        await page.InvokeAsync(() => page.Instance.TokenReceived(token));
+        Assert.EndsWith("/chargecomplete/5001", Navigation.Uri);
+
+        var receipt = Render<ChargeCompleted>(p => p.Add(x => x.ChargeId, 5001));
+        receipt.WaitForAssertion(() => Assert.Contains("Thank you for your payment!", receipt.Markup));
+        Assert.Contains("00005001", receipt.Markup);
+        Assert.Contains("Harbor Run 2031", receipt.Markup);                         // upcoming events
+    }
+
+    [Fact]
+    public async Task A_declined_card_leaves_the_charge_unpaid()
+    {
+        var page = Open();
+        await page.InvokeAsync(() => page.Instance.TokenReceived("tok_not_issued"));   // a card the stand-in never approved
+
+        page.WaitForAssertion(() => Assert.Contains("Processing Error", page.Find(".modal-title").TextContent));
+        Assert.EndsWith("/charge/5001", Navigation.Uri);
+        var charge = await Services.GetRequiredService<ApiClient>().GetTransactionCharge(5001);
+        Assert.False(charge.Transaction?.IsCompleted ?? false);
+    }
+}
