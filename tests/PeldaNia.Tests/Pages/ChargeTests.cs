@@ -32,8 +32,8 @@ public class ChargeTests(StandInServer server) : PageTest(server)
         Assert.EndsWith("/chargecomplete/5001", Navigation.Uri);
 
         var receipt = Render<ChargeCompleted>(p => p.Add(x => x.ChargeId, 5001));
-        receipt.WaitForAssertion(() => Assert.Contains("Thank you for your payment!", receipt.Markup));
-        Assert.Contains("00005001", receipt.Markup);
+        receipt.WaitForAssertion(() => Assert.Contains("00005001", receipt.Markup));
+        Assert.Contains("Thank you for your payment!", receipt.Markup);
         Assert.Contains("Harbor Run 2031", receipt.Markup);                         // upcoming events
     }
 
