@@ -296,6 +296,9 @@ namespace PeldaNia.Client.Shared
             builder.AddAttribute(21, "id", answerType.Name);
             builder.AddAttribute(22, "name", answerType.Name);
             builder.AddAttribute(23, "class", "form-control");
+            builder.AddAttribute(24, "value", ResponseModel.ResponseText);
+            builder.AddAttribute(25, "onchange", EventCallback.Factory.CreateBinder(this, value => ResponseModel.ResponseText = value, ResponseModel.ResponseText));
+            builder.AddAttribute(26, "onblur", EventCallback.Factory.Create<FocusEventArgs>(this, e => SaveAsync(answerType, null)));
             builder.CloseElement();
 
             RenderValidation(builder, 30);
