@@ -13,6 +13,6 @@ public class HomeTests(StandInServer server) : PageTest(server)
 
         page.Find("div[role=button]").Click();
 
-        Assert.EndsWith("/register/1?day=101", Navigation.Uri);
+        page.WaitForAssertion(() => Assert.EndsWith("/register/1?day=101", Navigation.Uri));
     }
 }
