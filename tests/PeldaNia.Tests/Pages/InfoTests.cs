@@ -13,7 +13,7 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
         await Set(app, "#year", year);
     }
 
-    private static async Task ChooseAsync(IRenderedComponent<App> app, string selector, string id)
+    private static async Task PickAsync(IRenderedComponent<App> app, string selector, string id)
     {
         await Fire(app, selector, e => e.InputAsync(new ChangeEventArgs { Value = id }));
         await Set(app, selector, id);
@@ -29,9 +29,9 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
         await Set(app, "#gender", "1");
         await Set(app, "#address1", "1 Pier Road");
         await Set(app, "#city", "Port Avalon");
-        await ChooseAsync(app, "#state", "1");
+        await PickAsync(app, "#state", "1");
         await Set(app, "#zip", "94000");
-        await ChooseAsync(app, "#countryCode", "2");
+        await PickAsync(app, "#countryCode", "2");
         foreach (var (field, value) in new[] { ("FirstName", "Lee"), ("LastName", "Runner"), ("Relationshiop", "Spouse"), ("Number", "5550102222") })
             await Set(app, $"#emergencyContact{field}", value);
         await Set(app, "textarea", "Asthma");
