@@ -32,14 +32,14 @@ public static class ClientServices
 public class LocalStorageJsRuntime : IJSRuntime
 {
     public Dictionary<string, string> Items { get; } = new();
-    public List<string> Calls { get; } = new();
+    public System.Collections.Concurrent.ConcurrentQueue<string> Calls { get; } = new();
 
     public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object[] args) => InvokeAsync<TValue>(identifier, CancellationToken.None, args);
 
     public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object[] args)
     {
         object result = null;
-        Calls.Add(identifier);
+        Calls.Enqueue(identifier);
         switch (identifier)
         {
             case "localStorage.setItem": Items[(string)args[0]] = (string)args[1]; break;

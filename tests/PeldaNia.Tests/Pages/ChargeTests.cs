@@ -22,6 +22,7 @@ public class ChargeTests(StandInServer server) : PageTest(server)
     {
         var page = Open();
         await page.InvokeAsync(() => page.Instance.CardState(true));             // Stripe.js: the card is complete
+        page.WaitForAssertion(() => Assert.False(page.Find("button").HasAttribute("disabled")));
         page.Find("button").Click();
         Assert.Contains("PaymentGateway.createToken", Js.Calls);
 
@@ -34,7 +35,7 @@ public class ChargeTests(StandInServer server) : PageTest(server)
         var receipt = Render<ChargeCompleted>(p => p.Add(x => x.ChargeId, 5001));
         receipt.WaitForAssertion(() => Assert.Contains("00005001", receipt.Markup));
         Assert.Contains("Thank you for your payment!", receipt.Markup);
-        Assert.Contains("Harbor Run 2031", receipt.Markup);                         // upcoming events
+        receipt.WaitForAssertion(() => Assert.Contains("Harbor Run 2031", receipt.Markup));   // upcoming events
     }
 
     [Fact]

@@ -39,7 +39,11 @@ public abstract class RegistrationPageTest : PageTest
     protected void WaitFor(IRenderedComponent<App> app, string shows)
     {
         app.WaitForAssertion(() => Assert.Contains(shows, app.Markup));
-        for (var markup = ""; markup != app.Markup || _requests.Open > 0; Thread.Sleep(200)) markup = app.Markup;
+        for (var (markup, still) = ("", 0); still < 3; Thread.Sleep(100))
+        {
+            still = markup == app.Markup && _requests.Open == 0 ? still + 1 : 0;
+            markup = app.Markup;
+        }
     }
 
     protected IRenderedComponent<App> StepOne(string query, int eventId = 1, string shows = "Harbor Run 2031") =>
