@@ -1,5 +1,3 @@
-using System.Net.Http.Json;
-using System.Text.Json;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using PeldaNia.Client.Pages;
@@ -26,9 +24,7 @@ public class ChargeTests(StandInServer server) : PageTest(server)
         page.Find("button").Click();
         Assert.Contains("PaymentGateway.createToken", Js.Calls);
 
-        await Server.ApproveCardsAsync();                                          // Stripe.js then issues a token
-        var answer = await Server.CreateClient().PostAsJsonAsync("/stubs/stripe/tokens", new { key = "pk_test_peldania", last4 = "4242" });
-        var token = (await answer.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetProperty("id").GetString();
+        var token = await Server.IssueCardTokenAsync();                            // Stripe.js then issues a token
         await page.InvokeAsync(() => page.Instance.TokenReceived(token));
         Assert.EndsWith("/chargecomplete/5001", Navigation.Uri);
 

@@ -1,6 +1,4 @@
 extern alias server;
-using System.Net.Http.Json;
-using System.Text.Json;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using PeldaNia.Client.Models;
@@ -77,9 +75,7 @@ public class CheckoutTests(StandInServer server) : CheckoutPageTest(server)
     public async Task Billing_pays_the_priced_order_with_the_card_token_and_goes_to_completed()
     {
         await SeedAsync(11);
-        await Server.ApproveCardsAsync();
-        var issued = await Server.CreateClient().PostAsJsonAsync("/stubs/stripe/tokens", new { key = "pk", last4 = "4242" });
-        var token = (await issued.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetProperty("id").GetString();
+        var token = await Server.IssueCardTokenAsync();
         var page = Render<CheckoutBilling>();
         page.WaitForAssertion(() => Assert.Contains("$38.50", page.Find("#orderTotal").TextContent));
         Assert.Contains("PaymentGateway.init", Js.Calls);

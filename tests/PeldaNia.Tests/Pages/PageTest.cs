@@ -1,4 +1,6 @@
 extern alias server;
+using System.Net.Http.Json;
+using System.Text.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -11,6 +13,14 @@ namespace PeldaNia.Tests.Pages;
 public class StandInServer : WebApplicationFactory<server::Program>
 {
     public Task ApproveCardsAsync() => CreateClient().PostAsync("/stubs/stripe/approve", null);
+
+    // What Stripe.js does for a typed card once cards are approved: the stand-in issues a token that processing accepts.
+    public async Task<string> IssueCardTokenAsync()
+    {
+        await ApproveCardsAsync();
+        var answer = await CreateClient().PostAsJsonAsync("/stubs/stripe/tokens", new { key = "pk_test_peldania", last4 = "4242" });
+        return (await answer.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetProperty("id").GetString();
+    }
 }
 
 // A page or component rendered with the client's services as the program joins them, calling the in-process server.

@@ -14,7 +14,6 @@ public abstract class RegistrationPageTest : PageTest
 {
     protected RegistrationPageTest(StandInServer server) : base(server)
     {
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         Services.AddSingleton<NavigationManager>(Browser = new BrowserNavigation(() => Renderer.Dispatcher));
         _requests = new Requests(server.Server.CreateHandler());
         Services.AddScoped(_ => new HttpClient(_requests, false) { BaseAddress = new Uri("http://localhost/") });
