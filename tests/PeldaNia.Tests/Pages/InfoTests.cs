@@ -47,6 +47,23 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
         Assert.Contains(p.DemographicResponses, r => r.QuestionId == 905 && r.ResponseText == "Asthma");
     }
 
+    [Fact]
+    public async Task Ticked_boxes_are_kept_as_answers_and_shown_again()
+    {
+        var app = await CompleteStepOneAsync();
+        string[] Answers() => Registration.ReadAll().Result.Participants.Single().DemographicResponses
+            .Where(r => r.QuestionId == 906 && r.ResponseText != null).Select(r => r.ResponseText).ToArray();
+
+        await Fire(app, "#updates-906-9601", e => e.ChangeAsync(new ChangeEventArgs { Value = true }));
+        await Fire(app, "#updates-906-9602", e => e.ChangeAsync(new ChangeEventArgs { Value = true }));
+        Assert.Equal(new[] { "Training tips", "Volunteer news" }, Answers());
+
+        app = Open("/info/1?day=101&index=0", "Which updates would you like?");
+        Assert.True(app.Find("#updates-906-9601").HasAttribute("checked") && app.Find("#updates-906-9602").HasAttribute("checked"));
+        await Fire(app, "#updates-906-9601", e => e.ChangeAsync(new ChangeEventArgs { Value = false }));
+        Assert.Equal(new[] { "Volunteer news" }, Answers());
+    }
+
     [Theory]
     [InlineData("12", "2025", "6", "You must be at least 12 years old to participate.")]
     [InlineData("14", "1990", "41", "You must be less than 12 years old to participate.")]

@@ -26,6 +26,19 @@ public class TeamsTests(StandInServer server) : PageTest(server)
     }
 
     [Fact]
+    public void Joins_a_team_found_with_the_search_box_under_its_name()
+    {
+        var page = Open("Join a Team");
+        page.Find("input[placeholder='Search by team name']").Input("owl");
+        page.FindAll("div[role=button]").Single(d => d.TextContent.Trim() == "Night Owls").Click();
+        page.Find("input[type=password]").Change("hoot2031");
+        page.Find("form").Submit();
+
+        page.WaitForAssertion(() => Assert.EndsWith("/donations/1?day=101&index=0", Navigation.Uri));
+        Assert.Equal((42, "Night Owls"), (this.StoredParticipant().TeamId, this.StoredParticipant().TeamName));
+    }
+
+    [Fact]
     public void Creates_a_team_in_a_category()
     {
         var page = Open("Create a Team");

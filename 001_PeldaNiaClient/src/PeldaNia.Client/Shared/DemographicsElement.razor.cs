@@ -142,6 +142,7 @@ namespace PeldaNia.Client.Shared
                 builder.AddAttribute(25, "name", checkName);
                 builder.AddAttribute(26, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => SaveAsync(check, e.Value)));
                 builder.AddAttribute(27, "class", "custom-control-input");
+                builder.AddAttribute(28, "checked", Responses.Any(c => c.QuestionId == QuestionModel.Id && c.AnswerTypeId == check.Id));
                 builder.CloseElement();
                 builder.AddMarkupContent(28, "\r\n                    ");
                 builder.OpenElement(29, "label");
@@ -560,6 +561,27 @@ namespace PeldaNia.Client.Shared
                 if (answerType.AnswerType == AnswerType.Checklist)
                 {
                     var checks = Responses.Where(c => c.QuestionId == QuestionModel.Id).ToArray();
+                    var oldText = string.Join(", ", checks.Select(c => c.ResponseText).Where(t => t != null));
+                    var check = checks.FirstOrDefault(c => c.AnswerTypeId == answerType.Id);
+                    if (value is true && check is null)
+                    {
+                        // The question's own response keeps the first ticked box, each further box an answer of its own
+                        check = checks.FirstOrDefault(c => c.AnswerTypeId == 0) ?? new QuestionAnswerResponseModel { QuestionId = QuestionModel.Id, AreaName = ResponseModel.AreaName, IsValid = true };
+                        (check.AnswerTypeId, check.ResponseText, check.ReferenceTypeId) = (answerType.Id, answerType.Text, QuestionModel.ReferenceTypeId);
+                        if (!checks.Contains(check)) Responses.Add(check);
+                    }
+                    else if (value is false && check == ResponseModel)
+                    {
+                        (ResponseModel.AnswerTypeId, ResponseModel.ResponseText) = (0, null);
+                    }
+                    else if (value is false && check is not null)
+                    {
+                        Responses.Remove(check);
+                    }
+                    IsValid = Validate();
+
+                    var newText = string.Join(", ", Responses.Where(c => c.QuestionId == QuestionModel.Id && c.ResponseText != null).Select(c => c.ResponseText));
+                    await OnChanged(oldText, newText, QuestionModel, answerType, IsValid);
                 }
                 else if (answerType.AnswerType == AnswerType.OpenText)
                 {
