@@ -35,7 +35,8 @@ public class TeamsTests(StandInServer server) : PageTest(server)
         page.Find("form").Submit();
 
         page.WaitForAssertion(() => Assert.EndsWith("/donations/1?day=101&index=0", Navigation.Uri));
-        Assert.Equal((42, "Night Owls"), (this.StoredParticipant().TeamId, this.StoredParticipant().TeamName));
+        var stored = this.StoredParticipant();
+        Assert.Equal((42, "Night Owls"), (stored.TeamId, stored.TeamName));
     }
 
     [Fact]

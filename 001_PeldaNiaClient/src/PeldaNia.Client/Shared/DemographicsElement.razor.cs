@@ -561,7 +561,8 @@ namespace PeldaNia.Client.Shared
                 if (answerType.AnswerType == AnswerType.Checklist)
                 {
                     var checks = Responses.Where(c => c.QuestionId == QuestionModel.Id).ToArray();
-                    var oldText = string.Join(", ", checks.Select(c => c.ResponseText).Where(t => t != null));
+                    string TickedText() => string.Join(", ", Responses.Where(c => c.QuestionId == QuestionModel.Id && c.ResponseText != null).Select(c => c.ResponseText));
+                    var oldText = TickedText();
                     var check = checks.FirstOrDefault(c => c.AnswerTypeId == answerType.Id);
                     if (value is true && check is null)
                     {
@@ -580,8 +581,7 @@ namespace PeldaNia.Client.Shared
                     }
                     IsValid = Validate();
 
-                    var newText = string.Join(", ", Responses.Where(c => c.QuestionId == QuestionModel.Id && c.ResponseText != null).Select(c => c.ResponseText));
-                    await OnChanged(oldText, newText, QuestionModel, answerType, IsValid);
+                    await OnChanged(oldText, TickedText(), QuestionModel, answerType, IsValid);
                 }
                 else if (answerType.AnswerType == AnswerType.OpenText)
                 {
