@@ -21,7 +21,7 @@ public class ChargeTests(StandInServer server) : PageTest(server)
         var page = Open();
         await page.InvokeAsync(() => page.Instance.CardState(true));             // Stripe.js: the card is complete
         page.WaitForAssertion(() => Assert.False(page.Find("button").HasAttribute("disabled")));
-        page.Find("button").Click();
+        await page.Find("button").ClickAsync(new());
         Assert.Contains("PaymentGateway.createToken", Js.Calls);
 
         var token = await Server.IssueCardTokenAsync();                            // Stripe.js then issues a token

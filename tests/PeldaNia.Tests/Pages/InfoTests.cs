@@ -41,7 +41,7 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
         await Fire(app, "li.option", e => e.MouseDownAsync(new()));
         await Fire(app, "form", e => e.SubmitAsync());
 
-        app.WaitForAssertion(() => Assert.EndsWith("/teams/1?day=101&index=0", Navigation.Uri));
+        Eventually(() => Assert.EndsWith("/teams/1?day=101&index=0", Navigation.Uri));
         var p = (await Registration.ReadAll()).Participants.Single();
         Assert.Equal(("41", "CA", "CA", 7001m, "Ocean Rescue", true), (p.DobRaceDay, p.State, p.CountryCode, p.GoFundraiseCharityId, p.GoFundraiseCharityName, p.IsValidatedStep2));
         Assert.Contains(p.DemographicResponses, r => r.QuestionId == 905 && r.ResponseText == "Asthma");
@@ -89,7 +89,7 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
 
         await Fire(app, "form", e => e.SubmitAsync());
 
-        app.WaitForAssertion(() => Assert.Contains(message, app.Markup));
+        Eventually(() => Assert.Contains(message, app.Markup));
         foreach (var required in new[] { "Gender", "Street address", "State", "Emergency contact first name" })
             Assert.Contains($"{required} is required.", app.Markup);
         Assert.EndsWith("/info/1?day=101&index=0", Navigation.Uri);

@@ -9,7 +9,7 @@ public class LoadRunnerTests(StandInServer server) : RegistrationPageTest(server
     {
         var app = StepOne("day=101&loadrunner=r7Kx29QbLm", shows: "Runner information successfully loaded.");
 
-        app.WaitForAssertion(() => Assert.Equal(new[] { "Jamie", "Rivera", "jamie.rivera@example.com", "JR" },
+        Eventually(() => Assert.Equal(new[] { "Jamie", "Rivera", "jamie.rivera@example.com", "JR" },
             new[] { "#firstName", "#lastName", "#userEmail", "#initials" }.Select(s => app.Find(s).GetAttribute("value"))));
         Assert.True(app.Find("input[id='12']").HasAttribute("checked"));
         Assert.True(app.Find("input[id='Me']").HasAttribute("checked"));

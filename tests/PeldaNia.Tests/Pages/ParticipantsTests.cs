@@ -32,6 +32,6 @@ public class ParticipantsTests(StandInServer server) : RegistrationPageTest(serv
 
         await Fire(app, ".participant-list button", e => e.ClickAsync(new()), 1);
         Assert.Single((await Registration.ReadAll()).Participants);
-        app.WaitForAssertion(() => Assert.EndsWith("/info/1?day=101&index=0", Navigation.Uri));
+        Eventually(() => Assert.EndsWith("/info/1?day=101&index=0", Navigation.Uri));
     }
 }

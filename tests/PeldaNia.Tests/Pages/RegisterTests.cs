@@ -33,7 +33,7 @@ public class RegisterTests(StandInServer server) : RegistrationPageTest(server)
 
         await Fire(page, "form", e => e.SubmitAsync());
 
-        page.WaitForAssertion(() => Assert.Contains(message, page.Markup));
+        Eventually(() => Assert.Contains(message, page.Markup));
         Assert.Contains("Participant first name is required.", page.Markup);
         Assert.Contains("Email address is required.", page.Markup);
         Assert.EndsWith("/register/1?day=101", Navigation.Uri);
@@ -48,7 +48,7 @@ public class RegisterTests(StandInServer server) : RegistrationPageTest(server)
 
         await Fire(page, "form", e => e.SubmitAsync());
 
-        page.WaitForAssertion(() => Assert.Contains("Please enter a valid code.", page.Markup));
+        Eventually(() => Assert.Contains("Please enter a valid code.", page.Markup));
         Assert.EndsWith("/register/1?day=101", Navigation.Uri);
     }
 

@@ -34,10 +34,26 @@ public abstract class RegistrationPageTest : PageTest
         return app;
     }
 
-    // The text, then the page's loading done (no call to the server open, the markup holding still), as a person waits.
+    // The text, then the page's loading done, as a person waits.
     protected void WaitFor(IRenderedComponent<App> app, string shows)
     {
-        app.WaitForAssertion(() => Assert.Contains(shows, app.Markup));
+        Eventually(() => Assert.Contains(shows, app.Markup));
+        HoldStill(app);
+    }
+
+    // Checked again until it holds: the pages also render from background threads, whose renders a waiter may miss.
+    protected static void Eventually(Action assertion)
+    {
+        for (var tries = 0; ; tries++)
+        {
+            try { assertion(); return; }
+            catch (Exception) when (tries < 200) { Thread.Sleep(50); }
+        }
+    }
+
+    // No call to the server open and the markup holding still: the page's background work has rendered.
+    protected void HoldStill(IRenderedComponent<App> app)
+    {
         for (var (markup, still) = ("", 0); still < 3; Thread.Sleep(100))
         {
             still = markup == app.Markup && _requests.Open == 0 ? still + 1 : 0;
@@ -65,6 +81,7 @@ public abstract class RegistrationPageTest : PageTest
     protected async Task ChooseAsync(IRenderedComponent<App> page, string who, string raceId)
     {
         await Fire(page, $"input[id='{who}']", e => e.InputAsync(new ChangeEventArgs { Value = who }));
+        HoldStill(page);
         await Set(page, $"input[id='{raceId}']", raceId);
         WaitFor(page, "Race shirt size");
     }
