@@ -44,10 +44,10 @@ public abstract class RegistrationPageTest : PageTest
     // Checked again until it holds: the pages also render from background threads, whose renders a waiter may miss.
     protected static void Eventually(Action assertion)
     {
-        for (var tries = 0; ; tries++)
+        for (var until = DateTime.UtcNow + DefaultWaitTimeout; ; Thread.Sleep(50))
         {
             try { assertion(); return; }
-            catch (Exception) when (tries < 200) { Thread.Sleep(50); }
+            catch (Exception) when (DateTime.UtcNow < until) { }
         }
     }
 
