@@ -14,7 +14,7 @@ namespace PeldaNia.Tests.FileStorage;
 // The "azure" cases need Azurite's blob service on 127.0.0.1:10000 (bash .ci/azurite.sh start).
 public class FileStorageTests : IDisposable
 {
-    private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "peldania-tests-" + Guid.NewGuid().ToString("n"))).FullName;
+    private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "PeldaNia-Tests-" + Guid.NewGuid().ToString("n"))).FullName;
     private readonly FileBucketImpl _bucket = new(FileBucketKind.EventConfig, 7, Guid.NewGuid());
     private Guid Uid => _bucket.GetUid().Value;
 
@@ -77,19 +77,33 @@ public class FileStorageTests : IDisposable
             Assert.Equal(ImageFormat.Png, thumbnail.RawFormat);
             Assert.Equal(new Size(64, 64), thumbnail.Size);
         }
-        Assert.NotNull((await storage.FetchThumbnailAsync(Uid, "notes.txt")).Error);
+        Assert.IsType<FileNotFoundException>((await storage.FetchThumbnailAsync(Uid, "notes.txt")).Error);
 
         var listed = (await storage.ListFilesAsync(Uid, new PagingParameters())).Value;
         Assert.Equal(new[] { "notes.txt", "photo.png" }, listed.Select(f => f.Metadata.Fid).Order());
+        Assert.All(listed, f => Assert.Equal(DateTimeKind.Utc, f.Metadata.UploadedDateTimeUtc.Kind));
+        var firstPage = (await storage.ListFilesAsync(Uid, new PagingParameters { PageSize = 1 })).Value;
+        Assert.Equal((2, 1), (firstPage.TotalCount, firstPage.Count));
 
         var metadata = (await storage.GetMetadaAsync(Uid, "photo.png")).Value;
         Assert.Equal(("Photo.png", "image/png", (long)png.Length), (metadata.Name, metadata.ContentType, metadata.Size));
-        Assert.Equal(png, ReadAll((await storage.FetchFileAsync(Uid, "photo.png")).Value.Blob));
+        var fetched = (await storage.FetchFileAsync(Uid, "photo.png")).Value;
+        Assert.Equal(DateTimeKind.Utc, fetched.Metadata.UploadedDateTimeUtc.Kind);
+        Assert.Equal(png, ReadAll(fetched.Blob));
 
         Assert.Null((await storage.DeleteFileAsync(Uid, "photo.png")).Error);
         Assert.IsType<FileNotFoundException>((await storage.FetchFileAsync(Uid, "photo.png")).Error);
         Assert.Equal("notes.txt", Assert.Single((await storage.ListFilesAsync(Uid, new PagingParameters())).Value).Metadata.Fid);
         Assert.Null((await storage.DeleteFileAsync(Uid, "notes.txt")).Error);
+    }
+
+    [Fact]
+    public async Task Local_uris_point_at_the_saved_image_and_its_thumbnail_which_saving_leaves_unlocked()
+    {
+        var saved = (await Storage("local").SaveFileAsync(_bucket, "photo.png", Upload("photo.png", "image/png", Png(80, 40)), false)).Value;
+
+        foreach (var uri in new[] { saved.FileUri, saved.ThumbnailUri })
+            using (File.Open(uri.LocalPath, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
     }
 
     [Theory]

@@ -37,7 +37,8 @@ namespace PeldaNia.FileStorage.Models
                 return null;
 
             MemoryStream stream = new MemoryStream();
-            thumbnail.Save(stream, ImageFormat.Png);
+            using (thumbnail)
+                thumbnail.Save(stream, ImageFormat.Png);
             stream.Position = 0;
 
             return stream;

@@ -27,35 +27,36 @@ namespace PeldaNia.FileStorage.Models
                 Image img = Image.FromStream(blob);
                 if (img.Width == 0 || img.Height == 0)
                 {
+                    img.Dispose();
                     return null;
                 }
 
                 if (width.HasValue && height.HasValue)
                 {
                     // Ok as is
-                    img = img.GetThumbnailImage(width.Value, height.Value, () => false, IntPtr.Zero);
+                    using (var original = img) img = original.GetThumbnailImage(width.Value, height.Value, () => false, IntPtr.Zero);
 
                 }
                 else if (width.HasValue && !height.HasValue)
                 {
                     decimal wh = Convert.ToDecimal(width.Value) / Convert.ToDecimal(img.Width);
                     int _height = Convert.ToInt32((decimal)img.Height * wh);
-                    img = img.GetThumbnailImage(width.Value, _height, () => false, IntPtr.Zero);
+                    using (var original = img) img = original.GetThumbnailImage(width.Value, _height, () => false, IntPtr.Zero);
 
                 }
                 else if (!width.HasValue && height.HasValue)
                 {
                     decimal wh = Convert.ToDecimal(height.Value) / Convert.ToDecimal(img.Height);
                     int _width = Convert.ToInt32((decimal)img.Width * wh);
-                    img = img.GetThumbnailImage(_width, height.Value, () => false, IntPtr.Zero);
+                    using (var original = img) img = original.GetThumbnailImage(_width, height.Value, () => false, IntPtr.Zero);
                 }
 
                 if (makeSquareByCrop.HasValue)
                 {
                     var imageSize = Math.Min(img.Width, img.Height);
-                    img = makeSquareByCrop.Value ?
-                       img.Crop(0, 0, imageSize, imageSize, imageSize, imageSize) :
-                       img.Pad(padColor);
+                    using (var original = img) img = makeSquareByCrop.Value ?
+                       original.Crop(0, 0, imageSize, imageSize, imageSize, imageSize) :
+                       original.Pad(padColor);
                 }
 
                 return img;
@@ -77,7 +78,8 @@ namespace PeldaNia.FileStorage.Models
             var bitmap = new Bitmap(squareSize.Width, squareSize.Height);
             using (var graphics = Graphics.FromImage(bitmap))
             {
-                graphics.FillRectangle(new SolidBrush(backColor), 0, 0, squareSize.Width, squareSize.Height);
+                using var brush = new SolidBrush(backColor);
+                graphics.FillRectangle(brush, 0, 0, squareSize.Width, squareSize.Height);
                 graphics.DrawImage(image, squareSize.Width / 2 - image.Width / 2, squareSize.Height / 2 - image.Height / 2, image.Width, image.Height);
 
             };

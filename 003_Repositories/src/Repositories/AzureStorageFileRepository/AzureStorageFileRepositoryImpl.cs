@@ -4,6 +4,7 @@ using PeldaNia.FileStorage.Repositories.Interfaces;
 using Microsoft.Extensions.Options;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
+using System.Globalization;
 using System.Net;
 
 namespace PeldaNia.FileStorage.Repositories
@@ -26,7 +27,7 @@ namespace PeldaNia.FileStorage.Repositories
             _thumbnailSettings = thumbnailSettings.Value;
             _storageAccount = CloudStorageAccount.Parse(_settings.StorageConnectionString);
             _blobClient = _storageAccount.CreateCloudBlobClient();
-            _container = _blobClient.GetContainerReference(_settings.ContainerName.ToLower() ?? "public-access");
+            _container = _blobClient.GetContainerReference(string.IsNullOrEmpty(_settings.ContainerName) ? "public-access" : _settings.ContainerName.ToLower());
         }
 
         public string ProviderName => "Azure Storage";
@@ -165,10 +166,10 @@ namespace PeldaNia.FileStorage.Repositories
         {
             await AssertContainerReady();
 
-            if (!await ExistsAsync(uid, fid))
+            var blockBlob = _container.GetBlockBlobReference(fileName);
+            if (!await blockBlob.ExistsAsync())
                 return null;
 
-            var blockBlob = _container.GetBlockBlobReference(fileName);
             await blockBlob.FetchAttributesAsync();
 
             FileObjectModel fileObject = new FileObjectModel();
@@ -179,7 +180,7 @@ namespace PeldaNia.FileStorage.Repositories
             fileObject.Metadata.Fid = fid;
             fileObject.Metadata.Reference = blockBlob.Metadata["reference"];
             fileObject.Metadata.ETag = blockBlob.Properties.ETag;
-            fileObject.Metadata.UploadedDateTimeUtc = DateTime.Parse(blockBlob.Metadata["uploaded"]);
+            fileObject.Metadata.UploadedDateTimeUtc = DateTime.Parse(blockBlob.Metadata["uploaded"], null, DateTimeStyles.RoundtripKind);
 
             fileObject.Blob = new MemoryStream();
             await blockBlob.DownloadToStreamAsync(fileObject.Blob);
@@ -203,7 +204,7 @@ namespace PeldaNia.FileStorage.Repositories
             do
             {
                 var response = await _container.ListBlobsSegmentedAsync(blobSegment, false, BlobListingDetails.Metadata, null, token, null, null);
-                blobItems = blobItems.Concat(response.Results);
+                blobItems = blobItems.Concat(response.Results.OfType<CloudBlockBlob>());
                 token = response.ContinuationToken;
             } while (token != null);
 
@@ -232,7 +233,7 @@ namespace PeldaNia.FileStorage.Repositories
                         Size = blockBlob.Properties.Length,
                         Uid = uid,
                         ETag = blockBlob.Properties.ETag,
-                        UploadedDateTimeUtc = DateTime.Parse(blockBlob.Metadata["uploaded"])
+                        UploadedDateTimeUtc = DateTime.Parse(blockBlob.Metadata["uploaded"], null, DateTimeStyles.RoundtripKind)
                     };
 
                     items.Add(siblingMetaData);

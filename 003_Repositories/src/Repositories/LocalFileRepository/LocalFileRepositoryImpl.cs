@@ -135,6 +135,7 @@ namespace PeldaNia.FileStorage.Repositories
             var file = await GetFileAsync(uid, fid);
             if (file == null)
                 return;
+            using var fileBlob = file.Blob;
 
             Thumbnail thumbnail = new Thumbnail(
                 _thumbnailSettings.Width,
@@ -155,6 +156,7 @@ namespace PeldaNia.FileStorage.Repositories
 
             if (blob != null)
             {
+                using (blob)
                 using (var fileToWrite = File.Create(Path.Combine(GetFolderPath(uid, fid), thumbnailFileName)))
                 {
                     blob.Seek(0, SeekOrigin.Begin);
@@ -165,22 +167,22 @@ namespace PeldaNia.FileStorage.Repositories
 
         public Uri GetFileUri(Guid uid, string fid)
         {
-            return new Uri(new Uri(_settings.FilePathRoot), (GetFolderPath(uid, fid) + "/" + blobFileName).ToLower());
+            return new Uri(new Uri(_settings.FilePathRoot), GetFolderPath(uid, fid.ToLower()) + "/" + blobFileName);
         }
 
         public Uri GetFileThumbnailUri(Guid uid, string fid)
         {
-            return new Uri(new Uri(_settings.FilePathRoot), (GetFolderPath(uid, fid) + "/" + thumbnailFileName).ToLower());
+            return new Uri(new Uri(_settings.FilePathRoot), GetFolderPath(uid, fid.ToLower()) + "/" + thumbnailFileName);
         }
 
         public string GetFilePath(Guid uid, string fid)
         {
-            return (GetFolderPath(uid, fid) + "/" + blobFileName).ToLower();
+            return GetFolderPath(uid, fid.ToLower()) + "/" + blobFileName;
         }
 
         public string GetThumbnailPath(Guid uid, string fid)
         {
-            return (GetFolderPath(uid, fid) + "/" + thumbnailFileName).ToLower();
+            return GetFolderPath(uid, fid.ToLower()) + "/" + thumbnailFileName;
         }
 
         private async Task<FileMetadataModel?> ReadFileMetadata(string path)
@@ -214,7 +216,7 @@ namespace PeldaNia.FileStorage.Repositories
 
         private async Task<FileObjectModel?> GetFileAsync(Guid uid, string fid, string fileName)
         {
-            if (!await ExistsAsync(uid, fid))
+            if (!await ExistsAsync(uid, fid) || !File.Exists(Path.Combine(GetFolderPath(uid, fid), fileName)))
                 return null;
 
             string FolderPath = GetFolderPath(uid, fid);

@@ -35,7 +35,7 @@ internal class FileStorageService : IFileStorageService {
         ThumbnailUri = GetThumbnailUri(c.Uid, c.Fid)
       }).ToList();
 
-      return new ServiceResult<PagedList<StoredFileInfo>>(new PagedList<StoredFileInfo>(items, items.Count, pagingParameters.PageNumber, pagingParameters.PageSize));
+      return new ServiceResult<PagedList<StoredFileInfo>>(new PagedList<StoredFileInfo>(items, files.TotalCount, pagingParameters.PageNumber, pagingParameters.PageSize));
 
     }
     catch (Exception ex) {
@@ -56,7 +56,9 @@ internal class FileStorageService : IFileStorageService {
   public async Task<IServiceResult<FileObjectModel>> FetchThumbnailAsync(Guid uid, string fid) {
     try {
       if (!await _repository.ExistsAsync(uid, fid)) return new ServiceResult<FileObjectModel>(null, new FileNotFoundException(fid));
-      return new ServiceResult<FileObjectModel>(await _repository.GetThumbnailAsync(uid, fid));
+      var thumbnail = await _repository.GetThumbnailAsync(uid, fid);
+      if (thumbnail == null) return new ServiceResult<FileObjectModel>(null, new FileNotFoundException(fid));
+      return new ServiceResult<FileObjectModel>(thumbnail);
     }
     catch (Exception ex) {
       return new ServiceResult<FileObjectModel>(null, ex);

@@ -61,7 +61,9 @@ namespace PeldaNia.Domain.Models.Order
             this.ProductTotal = null;
             this.DonationTotal = null;
             this.SubscriptionTotal = null;
+            this.SubscriptionFeeTotal = null;
             this.CurrentBalanceDue = null;
+            this.CancelledPromoAmount = null;
         }
     }
 }
