@@ -324,7 +324,7 @@ namespace PeldaNia.Client.Pages
                     builder.AddContent(109, _categoryList.FirstOrDefault(c => c.Id == count.Key)!.Name);
                     builder.CloseElement();
 
-                    foreach (AddonRegistrationModel addon in _pageModel.Addons!.Where(c => c.CategoryId == count.Key))
+                    foreach (AddonRegistrationModel addon in _pageModel.Addons!.Where(c => c.CategoryId == count.Key && c.ShowAddon))
                     {
                         BuildAddonRow(builder, addon);
                     }
@@ -340,7 +340,7 @@ namespace PeldaNia.Client.Pages
             if (_enableDonations)
             {
                 builder.OpenElement(209, "button");
-                builder.AddAttribute(210, "type", "submit");
+                builder.AddAttribute(210, "type", "button");
                 builder.AddAttribute(211, "class", "btn btn-outline-dark btn-lg btn-center");
                 builder.AddAttribute(212, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
                     () => Navigation.NavigateTo($"/donations/{_pageModel.EventId}?day={DayId}&index={ParticipantIndex}")));
@@ -350,7 +350,7 @@ namespace PeldaNia.Client.Pages
             else if (_enableTeams)
             {
                 builder.OpenElement(214, "button");
-                builder.AddAttribute(215, "type", "submit");
+                builder.AddAttribute(215, "type", "button");
                 builder.AddAttribute(216, "class", "btn btn-outline-dark btn-lg btn-center");
                 builder.AddAttribute(217, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
                     () => Navigation.NavigateTo($"/teams/{_pageModel.EventId}?day={DayId}&index={ParticipantIndex}")));
@@ -360,7 +360,7 @@ namespace PeldaNia.Client.Pages
             else
             {
                 builder.OpenElement(219, "button");
-                builder.AddAttribute(220, "type", "submit");
+                builder.AddAttribute(220, "type", "button");
                 builder.AddAttribute(221, "class", "btn btn-outline-dark btn-lg btn-center");
                 builder.AddAttribute(222, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
                     () => Navigation.NavigateTo($"/info/{_pageModel.EventId}?day={DayId}&index={ParticipantIndex}")));

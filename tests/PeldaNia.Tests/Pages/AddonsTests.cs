@@ -15,6 +15,8 @@ public class AddonsTests(StandInServer server) : PageTest(server)
         Navigation.RegisterLocationChangingHandler(c => { if (c.TargetLocation.EndsWith("/summary")) c.PreventNavigation(); return ValueTask.CompletedTask; });
         var page = this.OpenForParticipant<RegistrationAddons>("addons", "Training Plan");
         Assert.Equal(new[] { "Apparel", "Extras" }, page.FindAll("h4").Select(h => h.TextContent));
+        Assert.DoesNotContain("Race Cap", page.Markup);                                  // sold out
+        Assert.Equal("button", page.Find("button:contains('Back')").GetAttribute("type"));  // going back does not submit the form
         page.Find("img[src='/graphics/addons/1/race-tshirt.png']").Click();
         Assert.Contains("Race T-Shirt", page.Find(".modal-title").TextContent);
 

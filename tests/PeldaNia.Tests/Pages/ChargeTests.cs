@@ -1,4 +1,5 @@
 using Bunit;
+using Bunit.TestDoubles;
 using Microsoft.Extensions.DependencyInjection;
 using PeldaNia.Client.Pages;
 using PeldaNia.Client.Services;
@@ -32,6 +33,21 @@ public class ChargeTests(StandInServer server) : PageTest(server)
         receipt.WaitForAssertion(() => Assert.Contains("00005001", receipt.Markup));
         Assert.Contains("Thank you for your payment!", receipt.Markup);
         receipt.WaitForAssertion(() => Assert.Contains("Harbor Run 2031", receipt.Markup));   // upcoming events
+    }
+
+    [Fact]
+    public void A_charge_with_nothing_to_pay_goes_through_once_and_then_straight_to_its_receipt()
+    {
+        int Receipts() => ((BunitNavigationManager)Navigation).History.Count(h => h.Uri.EndsWith("/chargecomplete/5002"));
+        for (var visit = 1; visit <= 2; visit++)
+        {
+            var page = Render<CheckoutCharge>(p => p.Add(x => x.ChargeId, 5002));
+
+            page.WaitForAssertion(() => Assert.Equal(visit, Receipts()));
+            Thread.Sleep(500);   // whatever the page still does after going on
+            Assert.Equal(visit, Receipts());
+            Assert.Empty(page.FindAll(".modal-title"));
+        }
     }
 
     [Fact]

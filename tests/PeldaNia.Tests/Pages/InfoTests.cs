@@ -76,6 +76,22 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
 
         Assert.Equal(age, app.Find("#participantAge").GetAttribute("value"));
         Assert.Equal(message, app.FindAll(".validation-message").Select(m => m.TextContent).Distinct().SingleOrDefault());
+
+        await Fire(app, "form", e => e.SubmitAsync());   // the limits hold on submit as well
+        Eventually(() => Assert.Contains("Gender is required.", app.Markup));
+        Assert.Equal(message, app.FindAll(".validation-message").Select(m => m.TextContent).Distinct().SingleOrDefault(m => m.Contains("years old")));
+    }
+
+    [Fact]
+    public async Task A_birth_day_the_month_lacks_is_named()
+    {
+        var app = await CompleteStepOneAsync();
+
+        await Set(app, "#month", "4");
+        await Set(app, "#day", "31");
+        await Set(app, "#year", "1990");
+
+        Assert.Contains("Birth date is not valid.", app.Markup);
     }
 
     [Theory]
@@ -93,6 +109,17 @@ public class InfoTests(StandInServer server) : RegistrationPageTest(server)
         foreach (var required in new[] { "Gender", "Street address", "State", "Emergency contact first name" })
             Assert.Contains($"{required} is required.", app.Markup);
         Assert.EndsWith("/info/1?day=101&index=0", Navigation.Uri);
+    }
+
+    [Fact]
+    public async Task A_participant_of_another_day_is_shown_under_its_own_day()
+    {
+        await CompleteStepOneAsync();
+
+        Browser.Start("/info/1?day=102&index=0");
+        Render<App>();
+
+        Eventually(() => Assert.Contains(("http://localhost/info/1?day=101&index=0", true), Browser.History));   // loaded afresh there
     }
 
     [Fact]

@@ -40,6 +40,20 @@ public class RegisterTests(StandInServer server) : RegistrationPageTest(server)
     }
 
     [Fact]
+    public async Task A_finish_time_set_back_to_its_placeholders_is_unanswered_again()
+    {
+        var page = StepOne("day=101");
+        await ChooseAsync(page, "Me", "12");
+        await AnswerFinishTimeAsync(page);
+
+        await Set(page, "fieldset select", "-1");
+        await Set(page, "fieldset select", "-1", nth: 1);
+        await Fire(page, "form", e => e.SubmitAsync());
+
+        Eventually(() => Assert.Contains("Please choose your estimated finish time.", page.Markup));
+    }
+
+    [Fact]
     public async Task A_referral_code_the_server_does_not_know_is_rejected()
     {
         var page = StepOne("day=101");

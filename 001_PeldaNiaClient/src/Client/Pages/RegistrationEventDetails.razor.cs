@@ -364,7 +364,7 @@ namespace PeldaNia.Client.Pages
                         if(gfrConfig.EnableGoFundraiseDropdown && !_isKiosk)
                         {
                             string campaignIdStr = gfrConfig.EventCampaignId;
-                            LoadGoFundraiseCharitiesAsync(campaignIdStr);
+                            await LoadGoFundraiseCharitiesAsync(campaignIdStr);
                         }
                     }
                     #endregion   
@@ -416,7 +416,7 @@ namespace PeldaNia.Client.Pages
                     #region Is Event Open
                     if(dayConfig.RegOpenDateUtc != null && dayConfig.RegOpenDateUtc > DateTime.UtcNow)
                     {
-                        if(dayConfig.IsRedirect && _eventModel.Config.RedirectUri != null) 
+                        if(dayConfig.IsRedirect && dayConfig.RedirectUri != null) 
                             Navigation.NavigateTo(dayConfig.RedirectUri.ToString());
 
                         var officialRegOpen = dayConfig.RegOpenDateUtc.GetValueOrDefault();
@@ -441,7 +441,7 @@ namespace PeldaNia.Client.Pages
                         _isOpen = false;
                         _messageText = regClosedText;
 
-                        if(dayConfig.IsRedirect && _eventModel.Config.RedirectUri != null) 
+                        if(dayConfig.IsRedirect && dayConfig.RedirectUri != null) 
                             Navigation.NavigateTo(dayConfig.RedirectUri.ToString());
                     }
                     #endregion
@@ -554,7 +554,7 @@ namespace PeldaNia.Client.Pages
             }
         }
 
-        public async void LoadGoFundraiseCharitiesAsync(string id)
+        public async Task LoadGoFundraiseCharitiesAsync(string id)
         {
             var charities = await Api.GetGoFundraiseEventCharitiesAync(id);
             if(charities != null && charities.Any())
@@ -1171,6 +1171,13 @@ namespace PeldaNia.Client.Pages
                 int userMonth = Convert.ToInt32(_pageModel.DOBYear);
                 int userYear = Convert.ToInt32(_pageModel.DOBMonth);
                 int userDay = Convert.ToInt32(_pageModel.DOBDay);
+                if(userDay > DateTime.DaysInMonth(userMonth, userYear))
+                {
+                    errors.Add("DOBDay", new List<string>() { "Birth date is not valid." });
+                    _customValidation?.DisplayErrors(errors);
+                    StateHasChanged();
+                    return;
+                }
 
                 int raceYear;
                 int raceMonth;

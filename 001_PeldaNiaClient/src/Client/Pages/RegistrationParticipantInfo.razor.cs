@@ -141,8 +141,8 @@ namespace PeldaNia.Client.Pages;
 
             await ReadPageInfoAsync();
 
-            if ((_pageModel.EventId > 0 && _pageModel.EventId != EventId) && 
-                (string.IsNullOrEmpty(DayId) || (_pageModel.DayId != Convert.ToInt16(DayId))))
+            if (_pageModel.EventId > 0 && (_pageModel.EventId != EventId || 
+                string.IsNullOrEmpty(DayId) || (_pageModel.DayId != Convert.ToInt16(DayId))))
             {
                 Navigation.NavigateByProxyTo($"/info/{_pageModel.EventId}?day={_pageModel.DayId}&index={QueryIndex}");
                 return;
@@ -336,8 +336,8 @@ namespace PeldaNia.Client.Pages;
     private async void HandleValidSubmit()
     {
         await SavePageInfoAsync();
+        CalculateAge(_pageModel.DOBMonth, 0); // clears the errors, then holds the birth date to the race's age limits
         _customValidation?.ClearErrors();
-        _errors.Clear();
 
         await Registration.SetStep2ValidatedAsync(ParticipantIndex, true);
 
@@ -523,6 +523,13 @@ namespace PeldaNia.Client.Pages;
             int userBirthYear = Convert.ToInt32(_pageModel.DOBYear);
             int userBirthMonth = Convert.ToInt32(_pageModel.DOBMonth);
             int userBirthDay = Convert.ToInt32(_pageModel.DOBDay);
+            if (userBirthDay > DateTime.DaysInMonth(userBirthYear, userBirthMonth))
+            {
+                _errors.Add("DOBDay", new List<string> { "Birth date is not valid." });
+                _customValidation?.DisplayErrors(_errors);
+                StateHasChanged();
+                return;
+            }
 
             int evtDateYear = _eventModel.EventDate.EventDayUtc.Year;
             int evtDateMonth = _eventModel.EventDate.EventDayUtc.Month;

@@ -119,8 +119,7 @@ namespace PeldaNia.Client.Shared
 
         private Task OnChangedHandler(string oldValue, string newValue, QuestionModel question, QuestionAnswerTypeModel answerType, bool isValid)
         {
-            OnChanged(oldValue, newValue, question, answerType, isValid);
-            return Task.CompletedTask;
+            return OnChanged(oldValue, newValue, question, answerType, isValid);
         }
 
         public bool Validate(CustomValidation validation)

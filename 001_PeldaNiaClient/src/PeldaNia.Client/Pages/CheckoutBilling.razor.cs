@@ -16,7 +16,7 @@ using Microsoft.JSInterop;
 namespace PeldaNia.Client.Pages
 {
     [Route("/billing")]
-    public class CheckoutBilling : ComponentBase
+    public class CheckoutBilling : ComponentBase, IDisposable
     {
 
         [Inject]
@@ -46,6 +46,7 @@ namespace PeldaNia.Client.Pages
 
         private bool _isLoading = true;
         private bool _isBlocked = true;
+        private DotNetObjectReference<CheckoutBilling> _objectReference;
 
         private bool _enableTeams;
         private bool _enableDonations;
@@ -101,7 +102,7 @@ namespace PeldaNia.Client.Pages
             {
                 builder.OpenElement(19, "div");
                 builder.AddAttribute(20, "class", "card");
-                AddStepHeader(builder, 21, "headingDonations", _addonsPageNum, "Additional Items");
+                AddStepHeader(builder, 21, "headingAddons", _addonsPageNum, "Additional Items");
                 builder.CloseElement();
             }
 
@@ -244,7 +245,7 @@ namespace PeldaNia.Client.Pages
                     CardDivId = "#card-element"
                 };
 
-                await JSRuntime.InvokeVoidAsync("PaymentGateway.init", settings, DotNetObjectReference.Create(this));
+                await JSRuntime.InvokeVoidAsync("PaymentGateway.init", settings, _objectReference ??= DotNetObjectReference.Create(this));
             }
 
             await PageLocker.SetPageLockedStateAsync(_isLoading);
@@ -255,6 +256,8 @@ namespace PeldaNia.Client.Pages
             try
             {
                 await ReadPageInfoAsync();
+                if (await Registration.GetTotalParticipantCountAsync() == 0)
+                    return;
 
                 var priceResult = await TransactionService.PriceAsync();
                 if (priceResult.HasError)
@@ -303,6 +306,7 @@ namespace PeldaNia.Client.Pages
             {
                 Console.WriteLine("**>> No participants, redirecting to Index");
                 Navigation.NavigateTo("/clear");
+                return;
             }
 
             Mapper.Map(EventContext.Current, _eventModel);
@@ -322,7 +326,7 @@ namespace PeldaNia.Client.Pages
         {
             _isLoading = true;
             StateHasChanged();
-            await JSRuntime.InvokeAsync<string>("PaymentGateway.createToken", DotNetObjectReference.Create(this));
+            await JSRuntime.InvokeAsync<string>("PaymentGateway.createToken", _objectReference ??= DotNetObjectReference.Create(this));
         }
 
         [JSInvokable]
@@ -359,6 +363,8 @@ namespace PeldaNia.Client.Pages
             StateHasChanged();
             Modal.Open(error, "Processing Error");
         }
+
+        public void Dispose() => _objectReference?.Dispose();
 
         [JSInvokable]
         public async Task CardState(bool isValid)

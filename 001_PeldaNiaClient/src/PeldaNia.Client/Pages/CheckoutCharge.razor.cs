@@ -16,7 +16,7 @@ using Microsoft.JSInterop;
 namespace PeldaNia.Client.Pages
 {
     [Route( "/charge/{ChargeId:int}")]
-    public class CheckoutCharge : ComponentBase
+    public class CheckoutCharge : ComponentBase, IDisposable
     {
         [Inject] private GtmContext Gtm { get; set; }
         [Inject] private IOptions<AppSettings> AppSettings { get; set; }
@@ -118,7 +118,8 @@ namespace PeldaNia.Client.Pages
 
         protected override async Task OnParametersSetAsync()
         {
-            await ReadPageInfoAsync();      
+            if (ChargeId != _readChargeId)
+                await ReadPageInfoAsync();      
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -132,7 +133,7 @@ namespace PeldaNia.Client.Pages
                     PublicKey = AppSettings.Value.StripePublicKey,
                     CardDivId = "#card-element"
                 };
-                await JSRuntime.InvokeVoidAsync("PaymentGateway.init", parameters, DotNetObjectReference.Create(this));
+                await JSRuntime.InvokeVoidAsync("PaymentGateway.init", parameters, _objectReference ??= DotNetObjectReference.Create(this));
             }
 
             await PageLocker.SetPageLockedStateAsync(_isLoading);
@@ -160,7 +161,7 @@ namespace PeldaNia.Client.Pages
             _isLoading = true;
             StateHasChanged();
 
-            await JSRuntime.InvokeAsync<string>("PaymentGateway.createToken", DotNetObjectReference.Create(this));
+            await JSRuntime.InvokeAsync<string>("PaymentGateway.createToken", _objectReference ??= DotNetObjectReference.Create(this));
         }
 
         [JSInvokable]
@@ -191,6 +192,7 @@ namespace PeldaNia.Client.Pages
 
         public async Task ReadPageInfoAsync()
         {
+            _readChargeId = ChargeId;
             var orderResult = await TransactionService.LoadChargeAsync(ChargeId);
             if (orderResult.HasError)
             {
@@ -204,6 +206,7 @@ namespace PeldaNia.Client.Pages
             if (_chargeModel.Transaction is not null && _chargeModel.Transaction.IsCompleted)
             {
                 Navigation.NavigateTo($"/chargecomplete/{ChargeId}");
+                return;
             }
 
             //---> If amount is zero then just pretend we got a token from Stripe
@@ -228,6 +231,10 @@ namespace PeldaNia.Client.Pages
             StateHasChanged();
         }
 
+        public void Dispose() => _objectReference?.Dispose();
+
         private TransactionChargeModel _chargeModel;
+        private int _readChargeId;
+        private DotNetObjectReference<CheckoutCharge> _objectReference;
     }
 }

@@ -11,7 +11,7 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace PeldaNia.Client.Shared
 {
-    public class DemographicsElement : ComponentBase
+    public class DemographicsElement : ComponentBase, IDisposable
     {
         [CascadingParameter] EditContext CurrentEditContext { get; set; }
         [Parameter] public QuestionModel QuestionModel { get; set; }
@@ -481,10 +481,7 @@ namespace PeldaNia.Client.Shared
 
             Validate();
 
-            CurrentEditContext.OnValidationRequested += (s, e) =>
-            {
-                IsValid = Validate();
-            };
+            CurrentEditContext.OnValidationRequested += OnValidationRequested;
 
             var hm = ResponseModel.ResponseText?.Split(':');
             if (hm?.Length == 2)
@@ -513,15 +510,23 @@ namespace PeldaNia.Client.Shared
 
         }
 
+        void OnValidationRequested(object sender, ValidationRequestedEventArgs e)
+        {
+            IsValid = Validate();
+        }
+
+        public void Dispose() => CurrentEditContext.OnValidationRequested -= OnValidationRequested;
+
         #endregion Life Cycles
 
         #region Events
         async Task OnHoursChanged(int value)
         {
             var answerHour = QuestionModel.AnswerTypes.Where(c => c.Group == "Hours")
-                            .FirstOrDefault(c => c.Id == value);
-            TimeRangeHours = answerHour?.Text;
-            Console.WriteLine("Hours=" + answerHour.Text);
+                            .FirstOrDefault(c => c.Id == value)
+                            ?? GlobalAnswerTypeModels.FirstOrDefault(c => c.Id == value);
+            TimeRangeHours = answerHour?.Text ?? "0"; // the placeholder leaves no hours chosen
+            Console.WriteLine("Hours=" + answerHour?.Text);
 
             await OnTimeSpanChanged(answerHour);
         }
@@ -531,8 +536,8 @@ namespace PeldaNia.Client.Shared
             var answerMinute = QuestionModel.AnswerTypes.Where(c => c.Group == "Minutes")
                                  .FirstOrDefault(c => c.Id == value)
                                  ?? GlobalAnswerTypeModels.FirstOrDefault(c => c.Id == value);
-            TimeRangeMinutes = answerMinute?.Text;
-            Console.WriteLine("Minutes=" + answerMinute.Text);
+            TimeRangeMinutes = answerMinute?.Text ?? "00"; // the placeholder leaves no minutes chosen
+            Console.WriteLine("Minutes=" + answerMinute?.Text);
 
 
             await OnTimeSpanChanged(answerMinute);
@@ -544,7 +549,7 @@ namespace PeldaNia.Client.Shared
             var oldText = ResponseModel.OldText;
             ResponseModel.ResponseText = TimeRangeHours + ":" + TimeRangeMinutes;
             ResponseModel.OldText = ResponseModel.ResponseText;
-            ResponseModel.AnswerTypeId = answerType.Id;
+            ResponseModel.AnswerTypeId = answerType?.Id ?? 0;
             ResponseModel.ResponseTime = new TimeSpan(Convert.ToInt32(TimeRangeHours), Convert.ToInt32(TimeRangeMinutes), 0);
 
             IsValid = Validate();
@@ -573,7 +578,10 @@ namespace PeldaNia.Client.Shared
                     }
                     else if (value is false && check == ResponseModel)
                     {
-                        (ResponseModel.AnswerTypeId, ResponseModel.ResponseText) = (0, null);
+                        // Another ticked box, if any, becomes the question's own response
+                        var other = checks.FirstOrDefault(c => c != ResponseModel && c.AnswerTypeId != 0);
+                        (ResponseModel.AnswerTypeId, ResponseModel.ResponseText) = (other?.AnswerTypeId ?? 0, other?.ResponseText);
+                        if (other is not null) Responses.Remove(other);
                     }
                     else if (value is false && check is not null)
                     {

@@ -179,7 +179,7 @@ namespace PeldaNia.Client.Shared
             placeholderText = "Select a charity";
         }
 
-        private async void SelectCharity(decimal id)
+        private async Task SelectCharity(decimal id)
         {
             selectedCharityId = id;
             selectedCharityName = _gfrCharities.First(c => c.Id.Equals(selectedCharityId)).Name;

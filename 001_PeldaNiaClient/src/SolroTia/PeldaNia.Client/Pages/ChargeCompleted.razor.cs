@@ -217,6 +217,7 @@ namespace PeldaNia.Client.Pages
             {
                 System.Console.WriteLine("**>> No charge id, redirecting to Index");
                 Navigation.NavigateTo("/clear");
+                return;
             }
 
             var result = await TransactionService.LoadChargeAsync(ChargeId);

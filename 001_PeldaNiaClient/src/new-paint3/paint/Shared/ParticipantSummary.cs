@@ -131,6 +131,7 @@ public partial class ParticipantSummary : ComponentBase
             Mapper.Map(deliverable, _pricingModel);
 
             _promoCodes = model.ValidPromoCodes;
+            _isOrderPromo = false;
 
             if (_promoCodes.FirstOrDefault(c => c.EventId == Participant.EventId && c.DayId == Participant.DayId) != null)
             {
@@ -196,7 +197,7 @@ public partial class ParticipantSummary : ComponentBase
                         {
                             Console.WriteLine($"-----> Addon Id: {addon.Name} ({addon.Id} Product Id: {addon.ProductId})");
 
-                            var subs = addonSubscriptions.Where(c => c.ProductId == addon.ProductId && c.PaymentScheme.PaymentAmountPerInterval > 0);
+                            var subs = addonSubscriptions.Where(c => c.ProductId == addon.ProductId && c.PaymentScheme?.PaymentAmountPerInterval > 0);
 
                             Console.WriteLine($"-----> {subs.Count()}");
 
@@ -278,7 +279,7 @@ public partial class ParticipantSummary : ComponentBase
         {
             var sub = _subscriptions.FirstOrDefault(c => c.Id == subId);
 
-            Console.WriteLine($"********>> Addon Change: ID: {addonId}, Subscription Id: {args.Value}, Sub Id: {sub.Id}, Min: {sub.PaymentScheme.MinPayments}");
+            Console.WriteLine($"********>> Addon Change: ID: {addonId}, Subscription Id: {args.Value}, Sub Id: {sub.Id}, Min: {sub.PaymentScheme?.MinPayments}");
 
             if (Participant.Addons.FirstOrDefault(c => c.Id == addonId).IsOngoing == false)
             {
