@@ -216,7 +216,7 @@ namespace PeldaNia.FileStorage.Repositories
 
         private async Task<FileObjectModel?> GetFileAsync(Guid uid, string fid, string fileName)
         {
-            if (!await ExistsAsync(uid, fid) || !File.Exists(Path.Combine(GetFolderPath(uid, fid), fileName)))
+            if (!File.Exists(Path.Combine(GetFolderPath(uid, fid), fileName)))
                 return null;
 
             string FolderPath = GetFolderPath(uid, fid);
