@@ -39,16 +39,16 @@ namespace PeldaNia.FileStorage.Models
                 }
                 else if (width.HasValue && !height.HasValue)
                 {
-                    decimal wh = Convert.ToDecimal(width.Value) / Convert.ToDecimal(img.Width);
-                    int _height = Convert.ToInt32((decimal)img.Height * wh);
-                    using (var original = img) img = original.GetThumbnailImage(width.Value, _height, () => false, IntPtr.Zero);
+                    decimal scale = Convert.ToDecimal(width.Value) / Convert.ToDecimal(img.Width);
+                    int scaledHeight = Convert.ToInt32(img.Height * scale);
+                    using (var original = img) img = original.GetThumbnailImage(width.Value, scaledHeight, () => false, IntPtr.Zero);
 
                 }
                 else if (!width.HasValue && height.HasValue)
                 {
-                    decimal wh = Convert.ToDecimal(height.Value) / Convert.ToDecimal(img.Height);
-                    int _width = Convert.ToInt32((decimal)img.Width * wh);
-                    using (var original = img) img = original.GetThumbnailImage(_width, height.Value, () => false, IntPtr.Zero);
+                    decimal scale = Convert.ToDecimal(height.Value) / Convert.ToDecimal(img.Height);
+                    int scaledWidth = Convert.ToInt32(img.Width * scale);
+                    using (var original = img) img = original.GetThumbnailImage(scaledWidth, height.Value, () => false, IntPtr.Zero);
                 }
 
                 if (makeSquareByCrop.HasValue)
