@@ -83,8 +83,7 @@ namespace PeldaNia.FileStorage.Repositories
             await AssertContainerReady();
 
             var blockBlob = _container.GetBlockBlobReference(GetFilePath(uid, fid));
-            var result = await blockBlob.ExistsAsync();
-            return result;
+            return await blockBlob.ExistsAsync();
         }
 
         public async Task<FileObjectModel?> GetFileAsync(Guid uid, string fid)
@@ -240,10 +239,8 @@ namespace PeldaNia.FileStorage.Repositories
                 }
             });
 
-            var pagedList = new PagedList<FileMetadataModel>
+            return new PagedList<FileMetadataModel>
                 (items, count, pagingParameters.PageNumber, pagingParameters.PageSize);
-
-            return pagedList;
         }
        
         private async Task AddOrUpdateFileAsync(FileObjectModel fileObject, string fileName, Stream blob, string contentType)

@@ -112,10 +112,8 @@ namespace PeldaNia.FileStorage.Repositories
                 items.Add(item);
             }
 
-            var pagedList = new PagedList<FileMetadataModel>
+            return new PagedList<FileMetadataModel>
                 (items, count, pagingParameters.PageNumber, pagingParameters.PageSize);
-
-            return pagedList;
         }
 
         public async Task<FileMetadataModel?> GetFileMetadataAsync(Guid uid, string fid)
@@ -219,20 +217,19 @@ namespace PeldaNia.FileStorage.Repositories
             if (!File.Exists(Path.Combine(GetFolderPath(uid, fid), fileName)))
                 return null;
 
-            string FolderPath = GetFolderPath(uid, fid);
+            string folderPath = GetFolderPath(uid, fid);
 
             FileObjectModel fileObject = new FileObjectModel();
 
             // Get MetaData
-            using (StreamReader r = new StreamReader(Path.Combine(FolderPath, metadataFileName)))
+            using (StreamReader r = new StreamReader(Path.Combine(folderPath, metadataFileName)))
             {
                 string json = await r.ReadToEndAsync();
                 fileObject.Metadata = JsonConvert.DeserializeObject<FileMetadataModel>(json);
             }
 
             // Get Blob stream, position stays at start so can be directly read from
-            System.IO.FileStream blob = File.Open(Path.Combine(FolderPath, fileName), System.IO.FileMode.Open, System.IO.FileAccess.Read, FileShare.Delete);
-            fileObject.Blob = blob;
+            fileObject.Blob = File.Open(Path.Combine(folderPath, fileName), FileMode.Open, FileAccess.Read, FileShare.Delete);
             fileObject.Blob.Position = 0;
 
             return fileObject;
