@@ -119,8 +119,8 @@ internal class FileStorageService : IFileStorageService {
       }
 
       if (file.Length > _storageSettings.MaxFileUploadSizeInBytes) {
-        var t = new FileLoadException("File too large");
-        return new ServiceResult<StoredFileInfo>(null, t, t.Message);
+        var error = new FileLoadException("File too large");
+        return new ServiceResult<StoredFileInfo>(null, error, error.Message);
       }
 
       var uid = bucket.GetUid();
@@ -154,8 +154,8 @@ internal class FileStorageService : IFileStorageService {
       }
 
       if (file.Length > _storageSettings.MaxFileUploadSizeInBytes) {
-        var t = new FileLoadException("File too large");
-        return new ServiceResult<StoredFileInfoDeferred<TBucket>>(null, t, t.Message);
+        var error = new FileLoadException("File too large");
+        return new ServiceResult<StoredFileInfoDeferred<TBucket>>(null, error, error.Message);
       }
 
       var fileName = Path.GetFileName(file.FileName);
@@ -173,8 +173,8 @@ internal class FileStorageService : IFileStorageService {
         FileUri = _repository.GetFileUri(uid, fid),
         ThumbnailUri = _repository.GetFileThumbnailUri(uid, fid),
         SaveAsync = async (bucket) => {
-          var luid = bucket.GetUid();
-          if (luid == null || uid != luid) {
+          var bucketUid = bucket.GetUid();
+          if (bucketUid == null || uid != bucketUid) {
             return new ServiceResult<StoredFileInfo>(null, new Exception("Invalid bucket UID."));
           }
 
