@@ -9,7 +9,7 @@ namespace PeldaNia.Domain.Models.PromoCodes
     public class PromoRacesModel
     {
         public bool IsEnabled { get; set; }
-        public PeldaNia.Domain.Models.PromoCodes.PromoCodeModel Promo { get; set; } = new PromoCodeModel();
-        public PeldaNia.Domain.Models.Race.RaceModel Race { get; set; } = new RaceModel();
+        public PromoCodeModel Promo { get; set; } = new PromoCodeModel();
+        public RaceModel Race { get; set; } = new RaceModel();
     }
 }

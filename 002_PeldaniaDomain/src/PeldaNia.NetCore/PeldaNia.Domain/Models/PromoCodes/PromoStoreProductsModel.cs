@@ -6,7 +6,7 @@ namespace PeldaNia.Domain.Models.PromoCodes
     public class PromoStoreProductsModel
     {
         public bool IsEnabled { get; set; }
-        public PeldaNia.Domain.Models.PromoCodes.PromoCodeModel Promo { get; set; } = new PromoCodeModel();
-        public PeldaNia.Domain.Models.Addons.AddonModel StoreProduct { get; set; } = new AddonModel();
+        public PromoCodeModel Promo { get; set; } = new PromoCodeModel();
+        public AddonModel StoreProduct { get; set; } = new AddonModel();
     }
 }
