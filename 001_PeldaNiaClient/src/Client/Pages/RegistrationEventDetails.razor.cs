@@ -27,10 +27,6 @@ using PeldaNia.Domain.Models.Addons;
 using PeldaNia.Domain.Models.Teams;
 using PeldaNia.Domain.Models.GoFundraise;
 using System.Text.Json;
-using PeldaNia.Client.Models;
-using PeldaNia.Client.Models.Pages;
-using PeldaNia.Domain.Models.Racer;
-using PeldaNia.Domain.Models.Registration;
 using Microsoft.Extensions.Configuration;
 
 namespace PeldaNia.Client.Pages
@@ -48,7 +44,6 @@ namespace PeldaNia.Client.Pages
         [Inject] private IMapper Mapper { get; set; } = null!;
         [Inject] NavigationManager Navigation { get; set; } = null!;
         [Inject] PersistService Persist { get; set; } = null!;
-        [Inject] ParticipantRegistrationService Registration2 { get; set; } = null!;
         [Inject] ParticipantRegistrationService Registration { get; set; } = null!;
         #endregion 
         
@@ -83,7 +78,7 @@ namespace PeldaNia.Client.Pages
         private CountryCodeModel[] _countryCodes = new CountryCodeModel[0];
         
 
-        private string BrireVoWaiver = "<P><HR></P><H5><CENTER>RACEGATE REGISTRATION PLATFORM</CENTER></H5><P><CENTER><STRONG>Provided by Northwind Events Corp. (“NEC”)</STRONG></CENTER></P><P><CENTER><STRONG>User Waiver and Release of Liability</STRONG></CENTER></P><P>Thank you for using RACEGATE (“<STRONG>RaceGate</STRONG>”) registration platform. RaceGate is a registration platform (the “<STRONG>Platform</STRONG>”) operated by NORTHWIND EVENTS CORP. (“<STRONG>NEC</STRONG>”). NEC will also be referred to as the “<STRONG>Company</STRONG>”, “<STRONG>us</STRONG>”, “<STRONG>we</STRONG>” or “<STRONG>our</STRONG>”.</P><P><STRONG>General Release, Waiver and Indemnification.</STRONG> In consideration of Your use of the Platform, You on behalf of yourself and your spouse, partner, heirs, next of kin, executors, administrators, successors, assigns and personal representatives, hereby (A) forever waive, release and give up all claims, damages, costs, expenses of any kind whatsoever and agree not to sue NEC or any of its affiliates that assist with the Platform, including but not limited to, Bluefield Labs LLC, and any officer, director, employee, representative, agent, contractor or subcontractor or of any of the foregoing, with respect to any claim that may arise in connection with Your use of the Platform and agree to indemnify and hold harmless the entities or persons mentioned herein from any and all liabilities or claims made by other individuals or entities as a result of any of Your actions arising from or related to Your use of the Platform.</P><P><STRONG>Assumption of the Risk.</STRONG> You acknowledge that use of the Platform may expose Your personal information, such as name, email, phone number, address, and payment information to theft or hacking by third-parties and that You should review NEC’s Privacy Notice with respect to use of the RaceGate Platform to fully understand the extent Your personal information is shared with third-parties. We cannot guarantee Your personal information will not be compromised and shared beyond the circle of partners and affiliates that assist NEC in delivering the Platform. You hereby assume all of the risks of using the Platform. You fully understand you are forever giving up, in advance, any right to sue or make any claim against the parties identified in this User Waiver and Release of Liability, even though you do not know what or how extensive the harm you might experience, and you are voluntarily assuming the risk of such damages.</P><P><STRONG>Accepting Changes to Events Registered for Through the Platform.</STRONG> You understand that the date, time and location (including the course route) of events You register for through the Platform may be subject to change without advance notice, and that NEC is not responsible for, or liable for, any such changes. You understand the advertised date for events You register for through the Platform may be changed one or more times for any reason after you have registered and that you may not be entitled to a refund from NEC because of the date change and that you will have to look solely to the event producer.</P><P><STRONG>Race Cancellation.</STRONG> You further understand that your registration fee for any event registered for through the Platform may be nonrefundable due to the threat of or acts of God, war, terrorism, weather (such as extreme heat or cold), disaster (such as fires, or smoke from fires; and or from floods or rising water levels), earthquake, government regulation/permitting and/or for economic/financial reasons. Whether You will be entitled to a refund because cancellation will be solely on the terms and conditions of the event producer and You in no way will look to NEC or its affiliates for a refund.</P><P><STRONG>Refunds.</STRONG> You understand that refunds are not available NEC and the RaceGate platform. All proceeds used to register for events through NEC and the RaceGate platform are directly deposited into the particular event promoter’s designated bank account. From each registration, NEC only receives a small processing fee from the particular event promoter. Accordingly, You understand all requests for refunds should be directed specifically to the event promoter of the event you may seek a refund for.</P><P><STRONG>Registering for Others/Registering by Minors.</STRONG> If you are using the Platform for third parties, you represent and warrant that you have been duly authorized to act as agent on behalf of such parties in your use of the Platform. If you are a minor then the parent/guardian signing below agrees to all other terms herein on behalf of the minor.</P><P><STRONG>Miscellaneous.</STRONG> This User Waiver and Release of Liability shall be construed broadly to provide a release and waiver to the maximum extent permissible under applicable law.</P><P>You hereby certify that you have read this document, and you understand its contents.</P>";
+        private string PlatformWaiver = "<P><HR></P><H5><CENTER>RACEGATE REGISTRATION PLATFORM</CENTER></H5><P><CENTER><STRONG>Provided by Northwind Events Corp. (“NEC”)</STRONG></CENTER></P><P><CENTER><STRONG>User Waiver and Release of Liability</STRONG></CENTER></P><P>Thank you for using RACEGATE (“<STRONG>RaceGate</STRONG>”) registration platform. RaceGate is a registration platform (the “<STRONG>Platform</STRONG>”) operated by NORTHWIND EVENTS CORP. (“<STRONG>NEC</STRONG>”). NEC will also be referred to as the “<STRONG>Company</STRONG>”, “<STRONG>us</STRONG>”, “<STRONG>we</STRONG>” or “<STRONG>our</STRONG>”.</P><P><STRONG>General Release, Waiver and Indemnification.</STRONG> In consideration of Your use of the Platform, You on behalf of yourself and your spouse, partner, heirs, next of kin, executors, administrators, successors, assigns and personal representatives, hereby (A) forever waive, release and give up all claims, damages, costs, expenses of any kind whatsoever and agree not to sue NEC or any of its affiliates that assist with the Platform, including but not limited to, Bluefield Labs LLC, and any officer, director, employee, representative, agent, contractor or subcontractor or of any of the foregoing, with respect to any claim that may arise in connection with Your use of the Platform and agree to indemnify and hold harmless the entities or persons mentioned herein from any and all liabilities or claims made by other individuals or entities as a result of any of Your actions arising from or related to Your use of the Platform.</P><P><STRONG>Assumption of the Risk.</STRONG> You acknowledge that use of the Platform may expose Your personal information, such as name, email, phone number, address, and payment information to theft or hacking by third-parties and that You should review NEC’s Privacy Notice with respect to use of the RaceGate Platform to fully understand the extent Your personal information is shared with third-parties. We cannot guarantee Your personal information will not be compromised and shared beyond the circle of partners and affiliates that assist NEC in delivering the Platform. You hereby assume all of the risks of using the Platform. You fully understand you are forever giving up, in advance, any right to sue or make any claim against the parties identified in this User Waiver and Release of Liability, even though you do not know what or how extensive the harm you might experience, and you are voluntarily assuming the risk of such damages.</P><P><STRONG>Accepting Changes to Events Registered for Through the Platform.</STRONG> You understand that the date, time and location (including the course route) of events You register for through the Platform may be subject to change without advance notice, and that NEC is not responsible for, or liable for, any such changes. You understand the advertised date for events You register for through the Platform may be changed one or more times for any reason after you have registered and that you may not be entitled to a refund from NEC because of the date change and that you will have to look solely to the event producer.</P><P><STRONG>Race Cancellation.</STRONG> You further understand that your registration fee for any event registered for through the Platform may be nonrefundable due to the threat of or acts of God, war, terrorism, weather (such as extreme heat or cold), disaster (such as fires, or smoke from fires; and or from floods or rising water levels), earthquake, government regulation/permitting and/or for economic/financial reasons. Whether You will be entitled to a refund because cancellation will be solely on the terms and conditions of the event producer and You in no way will look to NEC or its affiliates for a refund.</P><P><STRONG>Refunds.</STRONG> You understand that refunds are not available NEC and the RaceGate platform. All proceeds used to register for events through NEC and the RaceGate platform are directly deposited into the particular event promoter’s designated bank account. From each registration, NEC only receives a small processing fee from the particular event promoter. Accordingly, You understand all requests for refunds should be directed specifically to the event promoter of the event you may seek a refund for.</P><P><STRONG>Registering for Others/Registering by Minors.</STRONG> If you are using the Platform for third parties, you represent and warrant that you have been duly authorized to act as agent on behalf of such parties in your use of the Platform. If you are a minor then the parent/guardian signing below agrees to all other terms herein on behalf of the minor.</P><P><STRONG>Miscellaneous.</STRONG> This User Waiver and Release of Liability shall be construed broadly to provide a release and waiver to the maximum extent permissible under applicable law.</P><P>You hereby certify that you have read this document, and you understand its contents.</P>";
         #endregion
 
         #region Route Parameters
@@ -220,15 +215,13 @@ namespace PeldaNia.Client.Pages
                     Navigation.NavigateByProxyTo("/");
                     return;
                 }
-                #pragma warning restore CS8604
 
                 var dayIds = regDays.Select(c => c.Id).ToList();
                 if(string.IsNullOrEmpty(DayId))
                 {
                     Console.WriteLine("---------->> No event day passed to page.");
                     var firstDayId = regDays.FirstOrDefault()!.Id;
-                    string dayStr = firstDayId.ToString();
-                    Navigation.NavigateTo($"/register/{EventId}?day={dayStr}&index={ParticipantIndex}", true);
+                    Navigation.NavigateTo($"/register/{EventId}?day={firstDayId}&index={ParticipantIndex}", true);
                     return;
                 }
                 else
@@ -238,8 +231,7 @@ namespace PeldaNia.Client.Pages
                     {
                         Console.WriteLine("---------->> Invalid event day passed to page.");
                         var firstDayId = regDays.FirstOrDefault()!.Id;
-                        string dayStr = firstDayId.ToString();
-                        Navigation.NavigateTo($"/register/{EventId}?day={dayStr}&index={ParticipantIndex}", true);
+                        Navigation.NavigateTo($"/register/{EventId}?day={firstDayId}&index={ParticipantIndex}", true);
                         return;
                     }
 
@@ -363,8 +355,7 @@ namespace PeldaNia.Client.Pages
                        
                         if(gfrConfig.EnableGoFundraiseDropdown && !_isKiosk)
                         {
-                            string campaignIdStr = gfrConfig.EventCampaignId;
-                            await LoadGoFundraiseCharitiesAsync(campaignIdStr);
+                            await LoadGoFundraiseCharitiesAsync(gfrConfig.EventCampaignId);
                         }
                     }
                     #endregion   
@@ -608,13 +599,13 @@ namespace PeldaNia.Client.Pages
             UpdateSelfInfo!(this, EventArgs.Empty);
         }
 
-        private async void OnUpdateSelf(object? sender, EventArgs Aargs)
+        private async void OnUpdateSelf(object? sender, EventArgs args)
         {
             Console.WriteLine($"-------------------------- OnUpdateSelf");
 
             if(_pageModel.IsMe() && !_pageModel.IsSelfApplied)
             {
-                var regs = await Registration2.ReadAll();
+                var regs = await Registration.ReadAll();
 
                 for(var i = 0; i < regs.Participants.Count; i++)
                 {
@@ -633,8 +624,7 @@ namespace PeldaNia.Client.Pages
 
                 if(String.IsNullOrEmpty(_regModel.Key))
                 {
-                    var key = $"{Guid.NewGuid()}";
-                   _regModel.Key = key;
+                   _regModel.Key = $"{Guid.NewGuid()}";
                 }
             }
             
@@ -817,7 +807,7 @@ namespace PeldaNia.Client.Pages
                 return;
             }
 
-            var model = await Registration2.ReadAll();
+            var model = await Registration.ReadAll();
             var firstMe = model.Participants[firstMeIndex];
             _totalParticipantCount = model.Participants.Count;
 
@@ -825,7 +815,7 @@ namespace PeldaNia.Client.Pages
             var selectedDistance = string.IsNullOrEmpty(_pageModel.SelectedDistance) && ParticipantIndex < _totalParticipantCount ? model!.Participants[ParticipantIndex].SelectedDistance : _pageModel.SelectedDistance;
             var raceId = _pageModel.RaceId == null && ParticipantIndex < _totalParticipantCount ? model!.Participants[ParticipantIndex].RaceId : _pageModel.RaceId;
             var demoQuestions = ParticipantIndex < _totalParticipantCount ? model!.Participants[ParticipantIndex].DemographicResponses : _pageModel.DemographicResponses;
-            var bypass = _pageModel.EnableTeams;
+            var enableTeams = _pageModel.EnableTeams;
             var enableDonations = _pageModel.EnableDonations;
             var enableAddons = _pageModel.EnableAddons;
             var teamPassword = _pageModel.EnableTeamsPassword;
@@ -849,9 +839,8 @@ namespace PeldaNia.Client.Pages
                 newModel.EventId = _pageModel.EventId;
                 newModel.EventName = _pageModel.EventName;
                 newModel.IsFirstMe = ParticipantIndex == firstMeIndex;
-                newModel.IsSelfApplied = newModel.IsFirstMe ? false : ParticipantIndex == firstMeIndex ? false : true;
-                var key = $"{Guid.NewGuid()}";
-                newModel.Key = key;
+                newModel.IsSelfApplied = !newModel.IsFirstMe && ParticipantIndex != firstMeIndex;
+                newModel.Key = $"{Guid.NewGuid()}";
                 newModel.SignedWaiverInitials = "";
                 newModel.TeamId = newModel.CreatedTeamEventId = newModel.CreatedTeamCategoryId = newModel.TeamsActionIndex = 0;
                 newModel.TeamName = newModel.CreatedTeamCategoryName = newModel.CreatedTeamName = newModel.CreatedTeamPassword = "";
@@ -860,7 +849,7 @@ namespace PeldaNia.Client.Pages
                 newModel.IsValidatedTeams = false;
                 newModel.IsValidatedDonations = false;
                 newModel.IsValidatedAddons = false;
-                newModel.EnableTeams = bypass;
+                newModel.EnableTeams = enableTeams;
                 newModel.EnableDonations = enableDonations;
                 newModel.EnableAddons = enableAddons;
                 newModel.EnableTeamsPassword = teamPassword;
@@ -889,15 +878,13 @@ namespace PeldaNia.Client.Pages
                 _pageModel.FirstName = _pageModel.LastName = "";
                 _pageModel.IsSelfApplied = false;
                 _pageModel.SignedWaiverInitials = "";
-                var key = $"{Guid.NewGuid()}";
 
-                var regModel = new RacerRegistrationUiModel() { Key = key };
+                var regModel = new RacerRegistrationUiModel() { Key = $"{Guid.NewGuid()}" };
                 Mapper.Map(_pageModel, regModel);
             }
             else
             {
-                var key = $"{Guid.NewGuid()}";
-                var newModel = new RacerRegistrationUiModel() { Key = key };
+                var newModel = new RacerRegistrationUiModel() { Key = $"{Guid.NewGuid()}" };
                 Mapper.Map(newModel, _regModel);
                 _pageModel.IsSelfApplied = false;
                 _pageModel.FirstName = _pageModel.LastName = "";
@@ -1064,7 +1051,6 @@ namespace PeldaNia.Client.Pages
 
         private async Task OnChangedHandler(string oldValue, string newValue, QuestionModel question, QuestionAnswerTypeModel answerType, bool IsValid)
         {
-            #pragma warning disable CS8602
             if(string.IsNullOrEmpty(newValue))
             {
                 var item = _pageModel.DemographicResponses.Single(c => c.QuestionId == question.Id);
@@ -1168,10 +1154,10 @@ namespace PeldaNia.Client.Pages
             
             if(_pageModel.DOBYear is not null && _pageModel.DOBMonth is not null && _pageModel.DOBDay is not null)
             {
-                int userMonth = Convert.ToInt32(_pageModel.DOBYear);
-                int userYear = Convert.ToInt32(_pageModel.DOBMonth);
-                int userDay = Convert.ToInt32(_pageModel.DOBDay);
-                if(userDay > DateTime.DaysInMonth(userMonth, userYear))
+                int userBirthYear = Convert.ToInt32(_pageModel.DOBYear);
+                int userBirthMonth = Convert.ToInt32(_pageModel.DOBMonth);
+                int userBirthDay = Convert.ToInt32(_pageModel.DOBDay);
+                if(userBirthDay > DateTime.DaysInMonth(userBirthYear, userBirthMonth))
                 {
                     errors.Add("DOBDay", new List<string>() { "Birth date is not valid." });
                     _customValidation?.DisplayErrors(errors);
@@ -1179,20 +1165,16 @@ namespace PeldaNia.Client.Pages
                     return;
                 }
 
-                int raceYear;
-                int raceMonth;
-                int raceDay;
+                int raceYear = _eventModel.EventDate.EventDayUtc.Year;
+                int raceMonth = _eventModel.EventDate.EventDayUtc.Month;
+                int raceDay = _eventModel.EventDate.EventDayUtc.Day;
 
-                raceYear = _eventModel.EventDate.EventDayUtc.Year;
-                raceMonth = _eventModel.EventDate.EventDayUtc.Month;
-                raceDay = _eventModel.EventDate.EventDayUtc.Day;
-
-                var dob = new DateTime(userMonth, userYear, userDay);
-                var today = new DateTime(raceYear, raceMonth, raceDay);
+                var dob = new DateTime(userBirthYear, userBirthMonth, userBirthDay);
+                var raceDate = new DateTime(raceYear, raceMonth, raceDay);
         
-                var age = today.Year - dob.Year;
+                var age = raceDate.Year - dob.Year;
 
-                if(dob.Date > today.AddYears(-age))
+                if(dob.Date > raceDate.AddYears(-age))
                 {
                     age--;
                 }
