@@ -149,21 +149,21 @@ namespace PeldaNia.Client.Pages;
             }
 
             // List and check for valid event days
-            List<EventDayModel> loadedEvents = await Api.GetEventDaysAsync(EventId);
-            if (!loadedEvents.Any())
+            List<EventDayModel> eventDays = await Api.GetEventDaysAsync(EventId);
+            if (!eventDays.Any())
             {
                 Console.WriteLine($"---------->> No event days available for Event {EventId}");
                 Navigation.NavigateByProxyTo("/");
                 return;
             }
 
-            var validEventDays = loadedEvents.Select(c => c.Id).ToList();
+            var validEventDays = eventDays.Select(c => c.Id).ToList();
 
             // No event day passed - use the first available day
             if (string.IsNullOrEmpty(DayId))
             {
                 Console.WriteLine("---------->> No event day passed to page.");
-                var useDay = loadedEvents.FirstOrDefault().Id.ToString();
+                var useDay = eventDays.FirstOrDefault().Id.ToString();
                 Navigation.NavigateTo($"/register/{EventId}?day={useDay}&index={ParticipantIndex}", forceLoad: true);
                 return;
             }
@@ -173,7 +173,7 @@ namespace PeldaNia.Client.Pages;
                 if (!validEventDays.Contains(Convert.ToInt16(DayId)))
                 {
                     Console.WriteLine("---------->> Invalid event day passed to page.");
-                    var useDay = loadedEvents.FirstOrDefault().Id.ToString();
+                    var useDay = eventDays.FirstOrDefault().Id.ToString();
                     Navigation.NavigateTo($"/register/{EventId}?day={useDay}&index={ParticipantIndex}", forceLoad: true);
                     return;
                 }
