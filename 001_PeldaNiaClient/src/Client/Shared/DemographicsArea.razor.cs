@@ -73,17 +73,17 @@ namespace PeldaNia.Client.Shared
         {
             var questions = Model.Questions.Where(c => c.AreaName == this.AreaName).ToArray();
             Console.WriteLine($"Area: {this.AreaName}, Question Count: {questions.Count()}");
-            int i = 0;
-            int index = 0;
+            int placedCount = 0;
+            int row = 0;
             if (!string.IsNullOrEmpty(this.AreaTitle) && questions.Any())
             {
                 __builder.OpenElement(0, "h4");
                 __builder.AddContent(1, this.AreaTitle);
                 __builder.CloseElement();
             }
-            while (i < questions.Length)
+            while (placedCount < questions.Length)
             {
-                var screenQuestions = questions.Where(c => c.Row == index)
+                var screenQuestions = questions.Where(c => c.Row == row)
                     .OrderBy(c => c.Column)
                     .Take(4).ToArray();
                 var columnPortion = 12 / (screenQuestions.Length == 0 ? 1 : screenQuestions.Length);
@@ -91,7 +91,7 @@ namespace PeldaNia.Client.Shared
                 {
                     __builder.OpenElement(2, "div");
                     __builder.AddAttribute(3, "class", "row form-group");
-                    foreach (var question in screenQuestions!)
+                    foreach (var question in screenQuestions)
                     {
                         var response = Responses.FirstOrDefault(c => c.QuestionId == question.Id);
                         if (response == null)
@@ -101,7 +101,7 @@ namespace PeldaNia.Client.Shared
                         }
                         response.AreaName = this.AreaName;
 
-                        __builder.OpenComponent<PeldaNia.Client.Shared.DemographicsElement>(4);
+                        __builder.OpenComponent<DemographicsElement>(4);
                         __builder.AddAttribute(5, "QuestionModel", question);
                         __builder.AddAttribute(6, "ColumnPortion", columnPortion);
                         __builder.AddAttribute(7, "GlobalAnswerTypeModels", _globalArea.AnswerTypes);
@@ -112,8 +112,8 @@ namespace PeldaNia.Client.Shared
                     }
                     __builder.CloseElement();
                 }
-                i += questions.Count(c => c.Row == index);
-                index += 1;
+                placedCount += questions.Count(c => c.Row == row);
+                row += 1;
             }
         }
 
