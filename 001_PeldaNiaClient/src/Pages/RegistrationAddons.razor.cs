@@ -66,7 +66,7 @@ namespace PeldaNia.Client.Pages
         private List<ProductCategoryModel> _categoryList { get; set; } = new();
         private bool _isLoading = true;
 
-        private Dictionary<int, int> _counter = new Dictionary<int, int>();
+        private Dictionary<int, int> _addonCountByCategory = new Dictionary<int, int>();
         private bool _enableTeams = false;
         private bool _enableDonations = false;
         private bool _enableAddons = false;
@@ -314,7 +314,7 @@ namespace PeldaNia.Client.Pages
                 builder.AddMarkupContent(107, "<h4>No additional items currently available.</h4>");
             }
 
-            foreach (KeyValuePair<int, int> count in _counter)
+            foreach (KeyValuePair<int, int> count in _addonCountByCategory)
             {
                 if (count.Value > 0
                     && _categoryList.FirstOrDefault(c => c.Id == count.Key) != null
@@ -604,8 +604,7 @@ namespace PeldaNia.Client.Pages
         {
             try
             {
-                int participantCount = await Registration.GetTotalParticipantCountAsync();
-                _totalParticipantCount = participantCount;
+                _totalParticipantCount = await Registration.GetTotalParticipantCountAsync();
 
                 if (_totalParticipantCount == 0)                       
                 {
@@ -642,9 +641,8 @@ namespace PeldaNia.Client.Pages
                 if (string.IsNullOrEmpty(DayId))
                 {
                     Console.WriteLine($"---------->> No event day passed to page.");
-                    participantCount = eventDays.FirstOrDefault()?.Id ?? 0;
-                    string day = participantCount.ToString();
-                    Navigation.NavigateTo($"/register/{EventId}?day={day}&index={ParticipantIndex}", true);
+                    int firstDayId = eventDays.FirstOrDefault()?.Id ?? 0;
+                    Navigation.NavigateTo($"/register/{EventId}?day={firstDayId}&index={ParticipantIndex}", true);
                     return;
                 }
 
@@ -653,9 +651,8 @@ namespace PeldaNia.Client.Pages
                 if (!eventDaysId.Contains(dayId))
                 {
                     Console.WriteLine($"---------->> Invalid event day passed to page.");
-                    participantCount = eventDays.FirstOrDefault()?.Id ?? 0;
-                    string day = participantCount.ToString();
-                    Navigation.NavigateTo($"/register/{EventId}?day={day}&index={ParticipantIndex}", true);
+                    int firstDayId = eventDays.FirstOrDefault()?.Id ?? 0;
+                    Navigation.NavigateTo($"/register/{EventId}?day={firstDayId}&index={ParticipantIndex}", true);
                     return;
                 }
 
@@ -687,8 +684,7 @@ namespace PeldaNia.Client.Pages
 
                                 if (currentAddon == null)
                                 {
-                                    AddonRegistrationModel item = new AddonRegistrationModel();
-                                    item = Mapper.Map<AddonRegistrationModel>(addon);
+                                    AddonRegistrationModel item = Mapper.Map<AddonRegistrationModel>(addon);
                                     item.IsValid = true;
                                     item.CategoryId = addon.Category!.Id;
                                     item.OptionRequired = addon.Options != null && addon.Options.Any();
@@ -756,13 +752,13 @@ namespace PeldaNia.Client.Pages
                                     _pageModel.Addons!.FirstOrDefault(c => c.Id == addon.Id)!.ShowAddon = showProduct;
                                 }
 
-                                if (!_counter.TryGetValue(addon.Category.Id, out int count))
+                                if (!_addonCountByCategory.TryGetValue(addon.Category.Id, out int count))
                                 {
-                                    _counter[addon.Category.Id] = 1;
+                                    _addonCountByCategory[addon.Category.Id] = 1;
                                 }
                                 else
                                 {
-                                    _counter[addon.Category.Id]++;
+                                    _addonCountByCategory[addon.Category.Id]++;
                                 }
                                 continue;
                             }
@@ -896,7 +892,7 @@ namespace PeldaNia.Client.Pages
         {
             if (available > 0)
             {
-                _pageModel.Addons!.FirstOrDefault(c => c.Id == addonId)!.Quantity = value > available ? available : value; ;
+                _pageModel.Addons!.FirstOrDefault(c => c.Id == addonId)!.Quantity = value > available ? available : value;
                 StateHasChanged();
             }
             else
