@@ -125,8 +125,7 @@ namespace PeldaNia.Client.Services
 
         public async Task<RegistrationModel> ReadAll()
         {
-            var registration = await ReadModel();
-            return registration;
+            return await ReadModel();
         }
 
         public async Task DeleteAsync(int participantIndex)
@@ -351,11 +350,11 @@ namespace PeldaNia.Client.Services
             var registration = await ReadModel();
             List<TeamModel> teams = new List<TeamModel>();
 
-            var participnats = registration.Participants.Where(c => c.DayId == dayId && c.CreatedTeamName != null);
-            if (participnats != null && participnats.Any())
+            var participants = registration.Participants.Where(c => c.DayId == dayId && c.CreatedTeamName != null);
+            if (participants != null && participants.Any())
             {
                 int index = -1;
-                foreach (var participant in participnats)
+                foreach (var participant in participants)
                 {
                     if (participant.CreatedTeamName != null && participant.CreatedTeamName != "")
                     {
