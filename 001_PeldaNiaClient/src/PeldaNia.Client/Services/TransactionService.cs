@@ -107,11 +107,9 @@ namespace PeldaNia.Client.Services
 
                     var eventModel = _eventContext.Current;
                     
-                    string description = eventModel.Config.TransactionDescription != null ? eventModel.Config.TransactionDescription : eventModel.Name;
+                    string description = eventModel.Config.TransactionDescription ?? eventModel.Name;
                     desc.Add(description);
                 }
-
-                var eventNames = registration.Participants.Select(c => c.EventName).ToArray();
 
                 transaction.Token = token;
                 transaction.Email = registration.UserEmail;
