@@ -30,18 +30,18 @@ namespace PeldaNia.Client.Shared
         public int Index { get; set; }
 
         [Parameter]
-        public Func<int, Task> OnDeletedX { get; set; }
+        public Func<int, Task> OnDeleted { get; set; }
 
         [Parameter]
         public Func<Task> OnSubscriptionUpdate { get; set; }
 
         public int RemoveIndex { get; set; } = 0;
-        public int NextIndex { get; set; }
+        public int ParticipantNumber { get; set; }
         UserGenderModel[] _genderOptions { get; set; } = new UserGenderModel[] { };
 
         protected override async Task OnInitializedAsync()
         {
-            this.NextIndex = (this.Index + 1);
+            this.ParticipantNumber = this.Index + 1;
         }
 
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
@@ -55,7 +55,7 @@ namespace PeldaNia.Client.Shared
                 __builder.AddAttribute(4, "role", "alert");
 
                 __builder.OpenElement(5, "h3");
-                __builder.AddContent(6, $"Are you sure you want to remove participant #{this.NextIndex}?");
+                __builder.AddContent(6, $"Are you sure you want to remove participant #{this.ParticipantNumber}?");
                 __builder.CloseElement();
 
                 __builder.OpenElement(7, "div");
@@ -86,7 +86,7 @@ namespace PeldaNia.Client.Shared
                 __builder.AddAttribute(19, "class", "card-header");
 
                 __builder.OpenElement(20, "h3");
-                __builder.AddContent(21, $"Participant #{this.NextIndex} {status}");
+                __builder.AddContent(21, $"Participant #{this.ParticipantNumber} {status}");
                 __builder.CloseElement();
 
                 __builder.OpenElement(22, "svg");
@@ -169,13 +169,12 @@ namespace PeldaNia.Client.Shared
         private async Task DeleteParticipant()
         {
             this.RemoveToggle();
-            await this.OnDeletedX(this.Index);
+            await this.OnDeleted(this.Index);
         }
 
         private bool IsRegistrationComplete()
         {
-            bool isComplete = false;
-            isComplete = this.Participant.IsValidatedStep1 && this.Participant.IsValidatedStep2;
+            bool isComplete = this.Participant.IsValidatedStep1 && this.Participant.IsValidatedStep2;
             if (this.Participant.EnableTeams)
             { 
                 isComplete = isComplete && this.Participant.IsValidatedTeams;
