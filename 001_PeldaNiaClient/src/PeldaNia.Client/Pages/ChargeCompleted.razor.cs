@@ -164,7 +164,7 @@ namespace PeldaNia.Client.Pages
                 {
                     __builder.AddMarkupContent(77, "<h2 class=\"h2 text-center\">\r\n                        Upcoming Events\r\n                    </h2>\r\n                    ");
                     __builder.OpenComponent<EventsList>(78);
-                    __builder.AddAttribute(79, "EventModels", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<EventDayCalendarModel>>(_eventModels));
+                    __builder.AddAttribute(79, "EventModels", _eventModels);
                     __builder.CloseComponent();
                 }
                 __builder.CloseElement();
@@ -204,8 +204,8 @@ namespace PeldaNia.Client.Pages
             }
             catch (Exception ex)
             {
-                await ErrorContext.SetLastErrorAync(ex, "/chargecomplete", null);
-                Modal.Open(ex.Message, null, null);
+                await ErrorContext.SetLastErrorAync(ex, "/chargecomplete");
+                Modal.Open(ex.Message);
                 _isLoading = false;
                 StateHasChanged();
             }
@@ -223,8 +223,8 @@ namespace PeldaNia.Client.Pages
             var result = await TransactionService.LoadChargeAsync(ChargeId);
             if (result.HasError)
             {
-                await ErrorContext.SetLastErrorAync(result.Error, "/chargecomplete", null);
-                Modal.Open(result.Message, null, null);
+                await ErrorContext.SetLastErrorAync(result.Error, "/chargecomplete");
+                Modal.Open(result.Message);
                 return;
             }
 
@@ -242,5 +242,5 @@ namespace PeldaNia.Client.Pages
             _chargeEmail = _chargeModel.Transaction.Email;
             _chargeId = $"{ChargeId:D8}";
         }
-    };
+    }
 }

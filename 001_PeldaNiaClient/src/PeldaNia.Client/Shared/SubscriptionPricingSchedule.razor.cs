@@ -35,8 +35,8 @@ namespace PeldaNia.Client.Shared
                         __builder.AddMarkupContent(3, "<span>&nbsp;(</span>\r\n                ");
                         __builder.OpenComponent<Tooltip>(4);
                         __builder.AddAttribute(5, "Location", "top");
-                        __builder.AddAttribute(6, "Text", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(payments));
-                        __builder.AddAttribute(7, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+                        __builder.AddAttribute(6, "Text", payments);
+                        __builder.AddAttribute(7, "ChildContent", (RenderFragment)((RenderTreeBuilder __builder2) =>
                         {
                             __builder2.AddMarkupContent(8, "<small class=\"text-primary\">Remaining Payments</small>");
                         }));

@@ -22,7 +22,7 @@ namespace PeldaNia.Client.Shared
             __builder.OpenElement(3, "span");
             __builder.AddAttribute(4, "class", "content " + (!string.IsNullOrEmpty(Color) ? Color : string.Empty));
             __builder.AddAttribute(5, "id", "spanText");
-            __builder.AddContent(6, (Microsoft.AspNetCore.Components.MarkupString)Text);
+            __builder.AddContent(6, (MarkupString)Text);
             __builder.CloseElement();
             __builder.AddMarkupContent(7, "\r\n    ");
             __builder.AddContent(8, ChildContent);
