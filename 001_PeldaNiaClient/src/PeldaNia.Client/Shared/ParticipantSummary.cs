@@ -252,7 +252,7 @@ public partial class ParticipantSummary : ComponentBase
 
             Participant.SubscriptionNumPayments = sub.PaymentScheme?.MinPayments ?? 2;
 
-            await Registration.SaveSubscriptionInfo(Index, Convert.ToInt32(args.Value), Participant.SubscriptionNumPayments);
+            await Registration.SaveSubscriptionInfo(Index, id, Participant.SubscriptionNumPayments);
         }
 
         await OnSubscriptionUpdate();
@@ -262,7 +262,7 @@ public partial class ParticipantSummary : ComponentBase
     {
         var numPayments = Convert.ToInt32(args.Value);
 
-        await Registration.SaveSubscriptionInfo(Index, Participant.SubscriptionProductId, Convert.ToInt32(args.Value));
+        await Registration.SaveSubscriptionInfo(Index, Participant.SubscriptionProductId, numPayments);
         await OnSubscriptionUpdate();
     }
 
@@ -290,7 +290,7 @@ public partial class ParticipantSummary : ComponentBase
                 Participant.Addons.FirstOrDefault(c => c.Id == addonId).SubscriptionNumPayments = null;
             }
 
-            await Registration.SaveAddonSubscriptionInfo(Index, addonId, Convert.ToInt32(args.Value), Participant.Addons.FirstOrDefault(c => c.Id == addonId).SubscriptionNumPayments, false);
+            await Registration.SaveAddonSubscriptionInfo(Index, addonId, subId, Participant.Addons.FirstOrDefault(c => c.Id == addonId).SubscriptionNumPayments, false);
         }
 
         await OnSubscriptionUpdate();
@@ -302,7 +302,7 @@ public partial class ParticipantSummary : ComponentBase
 
         var subId = Participant.Addons.FirstOrDefault(c => c.Id == addonId).SubscriptionProductId.GetValueOrDefault();
 
-        await Registration.SaveAddonSubscriptionInfo(Index, addonId, subId, Convert.ToInt32(args.Value), false);
+        await Registration.SaveAddonSubscriptionInfo(Index, addonId, subId, numPayments, false);
         await OnSubscriptionUpdate();
     }
 }
