@@ -301,8 +301,7 @@ namespace PeldaNia.Client.Pages
 
         public async Task ReadPageInfoAsync()
         {
-            var participants = await Registration.GetTotalParticipantCountAsync();
-            if (participants == 0)
+            if (await Registration.GetTotalParticipantCountAsync() == 0)
             {
                 Console.WriteLine("**>> No participants, redirecting to Index");
                 Navigation.NavigateTo("/clear");

@@ -193,15 +193,15 @@ namespace PeldaNia.Client.Pages
         public async Task ReadPageInfoAsync()
         {
             _readChargeId = ChargeId;
-            var orderResult = await TransactionService.LoadChargeAsync(ChargeId);
-            if (orderResult.HasError)
+            var chargeResult = await TransactionService.LoadChargeAsync(ChargeId);
+            if (chargeResult.HasError)
             {
-                await ErrorContext.SetLastErrorAync(orderResult.Error, "/charge");
-                Modal.Open(orderResult.Message);
+                await ErrorContext.SetLastErrorAync(chargeResult.Error, "/charge");
+                Modal.Open(chargeResult.Message);
                 return;
             }
 
-            _chargeModel = orderResult.Value;
+            _chargeModel = chargeResult.Value;
 
             if (_chargeModel.Transaction is not null && _chargeModel.Transaction.IsCompleted)
             {
