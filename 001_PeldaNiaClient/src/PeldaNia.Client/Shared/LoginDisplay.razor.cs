@@ -11,7 +11,7 @@ namespace PeldaNia.Client.Shared
 {
     public partial class LoginDisplay : ComponentBase
     {
-        [Inject] private IWebAssemblyHostEnvironment HostEnviroment { get; set; }
+        [Inject] private IWebAssemblyHostEnvironment HostEnvironment { get; set; }
         [Inject] private SignOutSessionStateManager SignOutManager { get; set; }
         [Inject] private NavigationManager Navigation { get; set; }
 
@@ -24,7 +24,7 @@ namespace PeldaNia.Client.Shared
                 authorizedBuilder.AddAttribute(3, "class", "navbar-text");
                 authorizedBuilder.AddAttribute(4, "style", "padding-right:10px");
                 authorizedBuilder.AddContent(5, "Hello, ");
-                authorizedBuilder.AddContent(6, ClaimsExtensions.GetFirstName(context.User.Identity));
+                authorizedBuilder.AddContent(6, context.User.Identity.GetFirstName());
                 authorizedBuilder.AddContent(7, "!");
                 authorizedBuilder.CloseElement();
                 authorizedBuilder.AddMarkupContent(8, "\r\n        ");
@@ -44,7 +44,7 @@ namespace PeldaNia.Client.Shared
         private async Task BeginLogout(MouseEventArgs args)
         {
             await SignOutManager.SetSignOutState();
-            Navigation.NavigateTo($"authentication/logout?returnUrl={Uri.EscapeDataString(HostEnviroment.BaseAddress)}");
+            Navigation.NavigateTo($"authentication/logout?returnUrl={Uri.EscapeDataString(HostEnvironment.BaseAddress)}");
         }
     }
 }
